@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+
+namespace UseFullness
+{
+    public interface IRandExcluder<T> : IRandomSelect<T>
+    {
+        int ExclusionMax
+        {
+            get;
+        }
+
+        int RemoveAmount
+        {
+            get;
+        }
+
+        ICollection<T> UnusedElements
+        {
+            get;
+        }
+
+        ICollection<T> UsedElements
+        {
+            get;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace UseFullness
+{
+    public interface IDisposableCheck : IDisposable
+    {
+        bool IsDisposed { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace UseFullness
+{
+    public enum RandomDoubleVar : byte
+    {
+        Bits32      = 0,
+        BitsFull    = 1
+    }
+}

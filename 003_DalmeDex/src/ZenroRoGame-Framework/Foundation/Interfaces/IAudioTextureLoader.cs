@@ -1,0 +1,9 @@
+namespace DalmeDex.Foundation
+{
+	public interface IAudioTextureLoader :
+		ITextureLoader,
+		IGameElement
+	{	
+	    AudioLoader[] SoundFileList {get;}
+	}
+}

@@ -1,0 +1,7 @@
+namespace DalmeDex.Foundation
+{
+	public interface ITextureLoader : IGameElement
+	{
+	    TextureLoader[] Texture2DList {get;}
+	}
+}
