@@ -146,7 +146,7 @@ namespace UseFullness
         /// <param name="min">Min value it can have.</param>
         /// <param name="max">Max value it can have.</param>
         /// <returns>Clamped value.</returns>
-        public static Single Clamp(Single value, Single min, Single max)
+        public static Single Clamp(this Single value, Single min, Single max)
         {
             if (max == min) return min;
             else if (max < min) return Clamp(value, max, min);
@@ -528,7 +528,7 @@ namespace UseFullness
         /// </summary>
         /// <param name="degrees"><see cref="RangeFloat"/> to convert.</param>
         /// <returns>Radians.</returns>
-        public static RangeFloat DegreesToRadians(RangeFloat degrees)
+        public static RangeFloat DegreesToRadians(this RangeFloat degrees)
         {
             return new RangeFloat(
                 DegreesToRadians(degrees.Min),
@@ -572,7 +572,7 @@ namespace UseFullness
         /// </summary>
         /// <param name="radians"><see cref="RangeFloat"/> to convert.</param>
         /// <returns>Degrees.</returns>
-        public static RangeFloat RadiansToDegrees(RangeFloat radians)
+        public static RangeFloat RadiansToDegrees(this RangeFloat radians)
         {
             return new RangeFloat(
                 RadiansToDegrees(radians.Min),

@@ -12,7 +12,7 @@ namespace UseFullness {
     using System.Xml.Serialization;
 
     [Serializable]
-    [DebuggerTypeProxy(typeof(CollectionDebugView<>))]
+    [DebuggerTypeProxy(typeof(UseFullness_CollectionDebugView<>))]
     [DebuggerDisplay("Count = {Count}")]
     public class NotifyList<T> : IList<T>, IRandomSelect<T>, ISearchable<T>, ICollection<T>, IArrayConvertible<T>, IEnumerable<T>, System.Collections.ICollection, IChangeNotify, IChangeCounter, System.Collections.IEnumerable, ISerializable, IDeserializationCallback {
         private const string serList = "list";

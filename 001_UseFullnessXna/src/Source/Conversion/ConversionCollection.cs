@@ -176,7 +176,7 @@ namespace UseFullness {
 				return this._enum.MoveNext();
 			}
 			void IEnumerator.Reset() {
-				throw ExceptionHelper.EnumReset();
+				ExceptionHelper.EnumReset();
 			}
 			#endregion
 			#endregion

@@ -200,10 +200,15 @@ namespace UseFullness
       }
     }
 
-    public static void IndexRange(long start, long length, long TotalCount, string startName, string lengthName,
+    public static void IndexRange(long start, long length, long TotalCount, string startName = "startIndex", string lengthName = "count",
        string collectName = null)
     {
       IndexRange(start, length, TotalCount, startName, lengthName, false, collectName);
+    }
+
+    public static void IndexRange(long start, long length, long TotalCount, bool back)
+    {
+      IndexRange(start, length, TotalCount, "startIndex", "count", back);
     }
 
     // Does an IList<Tdest>.CopyTo(IList<Tsrc>, int) and returns
@@ -269,7 +274,7 @@ namespace UseFullness
 
     #region IEnumerable
 
-    public static T[] ToArrayCheckNull<T>(IEnumerable<T> enumerable, string name)
+    public static T[] ToArrayCheckNull<T>(IEnumerable<T> enumerable, string name = "collection")
     {
       if (enumerable == null) throw new ArgumentNullException(name);
 
@@ -316,7 +321,7 @@ namespace UseFullness
       return arr;
     }
 
-    public static int GetLengthCheckNull<T>(IEnumerable<T> enumerable, string name)
+    public static int GetLengthCheckNull<T>(this IEnumerable<T> enumerable, string name = "collection")
     {
       if (enumerable == null) throw new ArgumentNullException(name);
 

@@ -8,7 +8,7 @@ using System.Diagnostics;
 namespace UseFullness
 {
 	[Serializable]
-    [DebuggerTypeProxy(typeof(PriorityDebugView<>))]
+    [DebuggerTypeProxy(typeof(UseFullness_PriorityDebugView<>))]
     [DebuggerDisplay("Count = {Count}")]
 	public class PriorityDeque<T> : IDeque<PriorityNode<T>>,
 								IQueue<PriorityNode<T>>,

@@ -8,7 +8,7 @@ using System.Diagnostics;
 namespace UseFullness
 {
     [Serializable]
-    [DebuggerTypeProxy(typeof(PriorityDebugView<>))]
+    [DebuggerTypeProxy(typeof(UseFullness_PriorityDebugView<>))]
     [DebuggerDisplay("Count = {Count}")]
     public class PriorityQueue<T> : IQueue<PriorityNode<T>>,
                                 ICollection<PriorityNode<T>>,

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Security.Cryptography;
 using UseFullness.Linq;
-using UseFullness.Resources;
 
 #endregion
 

@@ -14,7 +14,7 @@ namespace UseFullness
     [Serializable]
     [DebuggerDisplay("Count = {Count}")]
     [DebuggerTypeProxy(typeof(UseFullness_PriorityDebugView<>))]
-    public class ProbabilitySet<T> : IProbabilityCollection<T>
+    public class ProbabilitySet<T> : IProbabilityCollection<T>, ICollection<T>, IArrayConvertible<PriorityNode<T>>, ICollection, ISerializable, IDeserializationCallback
     {
         #region Constructors
 

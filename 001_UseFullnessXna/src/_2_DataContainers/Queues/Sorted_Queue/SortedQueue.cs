@@ -12,7 +12,7 @@ namespace UseFullness
     [Serializable]
     [System.Diagnostics.DebuggerDisplay("Count = {Count}")]
     [System.Diagnostics.DebuggerTypeProxy(typeof(UseFullness_CollectionDebugView<>))]
-    public class SortedQueue<T> : IQueue<T>
+    public class SortedQueue<T> : IQueue<T>, System.Runtime.Serialization.ISerializable, System.Runtime.Serialization.IDeserializationCallback
     {
         #region Variables
         /// <summary>

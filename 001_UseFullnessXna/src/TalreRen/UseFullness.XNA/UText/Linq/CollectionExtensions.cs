@@ -2,7 +2,6 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Collections;
 using System.Collections.Generic;
-using UseFullness.Collections;
 
 namespace UseFullness.Linq
 {
@@ -62,7 +61,7 @@ namespace UseFullness.Linq
 		/// <typeparam name="T">The element type of the queue</typeparam>
 		/// <param name="queue">The queue to wrap</param>
 		/// <returns>The read-only queue</returns>
-		public static ReadOnlyQueue<T> AsReadOnly<T>(this Collections.IQueue<T> queue)
+		public static ReadOnlyQueue<T> AsReadOnly<T>(this IQueue<T> queue)
 		{
 			return new ReadOnlyQueue<T>(queue);
 		}
@@ -84,7 +83,7 @@ namespace UseFullness.Linq
 		/// <typeparam name="T">The element type of the deque</typeparam>
 		/// <param name="deque">The deque to wrap</param>
 		/// <returns>The read-only deque</returns>
-		public static ReadOnlyDeque<T> AsReadOnly<T>(this Collections.IDeque<T> deque)
+		public static ReadOnlyDeque<T> AsReadOnly<T>(this IDeque<T> deque)
 		{
 			return new ReadOnlyDeque<T>(deque);
 		}
@@ -347,7 +346,7 @@ namespace UseFullness.Linq
 			if (iteratorSelect != null)
 				return iteratorSelect.RandomElement(generator);
 			else
-				return Linq.RandomGen.RandomElement<T>((max) => generator.Next(max), collection);
+				return RandomGen.RandomElement<T>((max) => generator.Next(max), collection);
 		}
 
 		/// <summary>

@@ -8,7 +8,6 @@ using System.Runtime.Serialization;
 using System.Security.Cryptography;
 using System.Threading;
 using UseFullness.Linq;
-using UseFullness.Resources;
 
 #endregion
 

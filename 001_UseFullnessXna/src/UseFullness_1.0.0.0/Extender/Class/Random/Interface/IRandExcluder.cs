@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace UseFullness
 {
-    public interface IRandExcluder<T> : IRandomSelect<T>
+    public interface IRandExcluder<T> : IRandomSelect<T>, IChangeCounter
     {
         int ExclusionMax
         {
