@@ -19,6 +19,7 @@ namespace DalmeDex.Input
 	[Flags]
 	public enum MouseButtons : byte
 	{
+	    None = 0x00,
 	    LeftButton = 0x01,
 	    RightButton = 0x02,
 	    MiddleButton = 0x04,

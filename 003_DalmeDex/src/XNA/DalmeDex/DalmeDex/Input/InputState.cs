@@ -2,7 +2,6 @@ using System;
 
 using Microsoft.Xna.Framework.Input;
 
-using DalmeDex.Input.Serialization;
 using DalmeDex.Linq;
 using UseFullness;
 
@@ -37,7 +36,7 @@ namespace DalmeDex.Input
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
         private int _changedHash;
 
-        internal InputState(ZenroRoGame game, KeyboardState kbState, GamePadState gpState, MouseState moState)
+        internal InputState(ZenroRoGame game, Microsoft.Xna.Framework.Input.KeyboardState kbState, Microsoft.Xna.Framework.Input.GamePadState gpState, MouseState moState)
         {
             _step = game.Step;
             _game = game;
@@ -172,9 +171,9 @@ namespace DalmeDex.Input
             var input = LastInput.None;
 
             if (keysPressed != Buttons.None || mousePressed != MouseButtons.None)
-                input |= LastInput.Input1;
+                input |= LastInput.KeyboardMouse;
             if (padPressed != Buttons.None)
-                input |= LastInput.Input2;
+                input |= LastInput.Gamepad;
 
             if (input == LastInput.None)
                 return oldLastInput;
