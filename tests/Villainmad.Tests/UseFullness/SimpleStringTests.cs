@@ -1,0 +1,58 @@
+using System;
+using System.ComponentModel;
+using UseFullness;
+using Xunit;
+
+namespace Villainmad.Tests.UseFullness
+{
+    public class SimpleStringTests
+    {
+        [Fact]
+        public void AllowedStringRoundTripsThroughSimpleChars()
+        {
+            var ss = new SimpleString("Hero_01.Lv+3(a|b)~");
+            Assert.Equal("Hero_01.Lv+3(a|b)~", ss.ToString());
+            Assert.Equal(ss, new SimpleString(ss.ToSimpleCharArray()));
+            Assert.Equal('H', (char)ss[0]);
+            Assert.Equal(SimpleCharEnum.Tilde, (SimpleCharEnum)ss[ss.Length - 1]);
+            Assert.Equal("Hi", new SimpleString("H i!\u00e9\u0149").ToString());
+        }
+
+        [Fact]
+        public void IsValidCharRefusesCharsOutsideTheEnum()
+        {
+            Assert.True(SimpleString.IsValidChar('z'));
+            Assert.True(SimpleString.IsValidChar('~'));
+            Assert.False(SimpleString.IsValidChar(' '));
+            Assert.False(SimpleString.IsValidChar('!'));
+            Assert.False(SimpleString.IsValidChar('\u0141')); // low byte is 'A'
+            Assert.False(SimpleString.ValidChars.Contains(' '));
+            Assert.Throws<InvalidCastException>(() => (SimpleChar)'#');
+        }
+
+        [Fact]
+        public void ComparesAndUpperCases()
+        {
+            var ss = new SimpleString("abc_1");
+            Assert.Equal("ABC_1", ss.ToUpper().ToString());
+            Assert.True(SimpleString.Equals(ss, new SimpleString("ABC_1"), true));
+            Assert.False(SimpleString.Equals(ss, new SimpleString("ABC_1")));
+            Assert.True(SimpleString.Compare(ss, new SimpleString("abd_1")) < 0);
+            Assert.Equal(0, SimpleString.Compare(ss, "ABC_1", true));
+            Assert.True(new CaseISStringComparer().Equals(ss, new SimpleString("aBc_1")));
+            var chars = new CaseISCharComparer();
+            Assert.True(chars.Equals((SimpleChar)'q', (SimpleChar)'Q'));
+            Assert.False(chars.Equals((SimpleChar)'q', (SimpleChar)'P'));
+            Assert.Equal(chars.GetHashCode((SimpleChar)'q'), chars.GetHashCode((SimpleChar)'Q'));
+        }
+
+        [Fact]
+        public void ConverterTurnsStringsIntoSimpleStrings()
+        {
+            TypeConverter conv = TypeDescriptor.GetConverter(typeof(SimpleString));
+            var ss = (SimpleString)conv.ConvertFrom("a b");
+            Assert.Equal("ab", ss.ToString());
+            Assert.Equal("ab", conv.ConvertTo(ss, typeof(string)));
+        }
+    }
+}
