@@ -384,7 +384,7 @@ namespace UseFullness
         ++count;
         if (!match(item)) return false;
       }
-      return count > 0;
+      return true;
     }
 
     public static T Find<T>(IEnumerable<T> collection, Predicate<T> match)

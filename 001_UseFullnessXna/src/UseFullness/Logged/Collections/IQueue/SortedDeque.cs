@@ -153,6 +153,7 @@ namespace UseFullness {
 			}
 			else {
 				int index = list.BinarySearch(item, Comparer);
+				while (index > 0 && Comparer.Compare(item, list[index - 1]) == 0) index--;
 				if (index < 0)
 					list.Insert(~index, item);
 				else
