@@ -107,7 +107,7 @@ namespace UseFullness
         {
             IRandomSelect<T> rs;
             if ((rs = _col as IRandomSelect<T>) != null) return rs.RandomElement(generator);
-            else return ExceptionHelper.ElementAtCheckAll(_col, RandomCrypt.GetInt(generator, Count), Count);
+            else return ExceptionHelper.ElementAtCheckAll(_col, RandomCrypt.GetInt(generator, Count - 1), Count);
         }
         #endregion
 
@@ -417,7 +417,7 @@ namespace UseFullness
         {
             IRandomSelect<T> rs;
             if ((rs = _list as IRandomSelect<T>) != null) return rs.RandomElement(generator);
-            else return _list[RandomCrypt.GetInt(generator, Count)];
+            else return _list[RandomCrypt.GetInt(generator, Count - 1)];
         }
         #endregion
 
@@ -690,7 +690,7 @@ namespace UseFullness
             else
             {
                 int count = Count;
-                return ExceptionHelper.ElementAtCheckAll(_col, RandomCrypt.GetInt(generator, count), count);
+                return ExceptionHelper.ElementAtCheckAll(_col, RandomCrypt.GetInt(generator, count - 1), count);
             }
         }
         #endregion
@@ -909,7 +909,7 @@ namespace UseFullness
             else
             {
                 int count = Count;
-                int element = RandomCrypt.GetInt(generator, Count);
+                int element = RandomCrypt.GetInt(generator, Count - 1);
                 if (_sysq != null) return ExceptionHelper.ElementAtCheckAll(_sysq, element, count);
                 else return ExceptionHelper.ElementAtCheckAll(_iq, element, count);
             }
@@ -1075,7 +1075,7 @@ namespace UseFullness
             if (generator == null) throw new System.ArgumentNullException("generator");
             IRandomSelect<T> rs;
             if ((rs = _deq as IRandomSelect<T>) != null) return rs.RandomElement(generator);
-            else return ExceptionHelper.ElementAtCheckAll(_deq, RandomCrypt.GetInt(generator, Count), Count);
+            else return ExceptionHelper.ElementAtCheckAll(_deq, RandomCrypt.GetInt(generator, Count - 1), Count);
         }
         #endregion
 

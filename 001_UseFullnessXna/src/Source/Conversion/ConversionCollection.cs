@@ -62,7 +62,7 @@ namespace UseFullness {
 		/// Converts the elements of the list into an array
 		/// </summary>
 		public TOutput[] ToArray() {
-			return ExceptionHelper.ToArrayCheckNull(this, "");
+			return ExceptionHelper.ToArray(this);
 		}
 		#endregion
 		#region IRandomSelect<T> implementation
@@ -100,7 +100,7 @@ namespace UseFullness {
 			IRandomSelect<TInput> rcol = (col.Collection as IRandomSelect<TInput>);
 			if(rcol != null) return this.Converter(rcol.RandomElement(generator));
 			int count = col.Count;
-			return ExceptionHelper.ElementAtCheckAll(col, RandomCrypt.GetInt(generator, count), count);
+			return ExceptionHelper.ElementAtCheckAll(col, RandomCrypt.GetInt(generator, count - 1), count);
 		}
 		#endregion
 		#region IEnumerable<T> and ICollection<T> Interfaces

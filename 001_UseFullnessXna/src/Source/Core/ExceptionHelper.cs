@@ -190,7 +190,7 @@ namespace UseFullness
       if (start < 0) throw new ArgumentOutOfRangeException(startName);
       if (length < 0) throw new ArgumentOutOfRangeException(lengthName);
 
-      if ((!back && ((start + length) > TotalCount)) || (back && (start > TotalCount || (start - length < 0))))
+      if ((!back && ((start + length) > TotalCount)) || (back && (start > TotalCount || (start - length + 1 < 0))))
       {
         if (collectName == null) collectName = "collection";
 

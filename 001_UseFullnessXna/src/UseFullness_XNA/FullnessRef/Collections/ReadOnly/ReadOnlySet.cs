@@ -210,7 +210,7 @@ namespace UseFullness
 		public T RandomElement(RandomNumberGenerator generator){
 			var cast = _set as IRandomSelect<T>;
 			if(cast != null) return cast.RandomElement(generator);
-			else return ExceptionHelper.ElementAtCheckAll(_set, RandomCrypt.GetInt(generator, Count), Count);
+			else return ExceptionHelper.ElementAtCheckAll(_set, RandomCrypt.GetInt(generator, Count - 1), Count);
 		}
 		#region Interfaces
 		bool ISet<T>.Add(T item){
