@@ -101,6 +101,7 @@ namespace UseFullness {
         public void CheckCapacity(bool doChanges) {
             bool somethingChanged=false;
             while(Count>_col.ExclusionMax) {
+                _ll.First.Value.Used=false;
                 _ll.RemoveFirst();
                 somethingChanged=true;
             }
@@ -127,6 +128,7 @@ namespace UseFullness {
             if(Count==0)
                 return;
             else if(_col.RemoveAmount<=0||_col.RemoveAmount>Count) {
+                foreach(RXNode<T> node in _ll) node.Used=false;
                 _ll.Clear();
             }
             else {

@@ -1578,6 +1578,7 @@ namespace UseFullness
         private RXNode<PriorityNode<T>> selectWeight(double percentage)
         {
             if (Count == 0) throw ExceptionHelper.CollectEmpty();
+            if (_unused.Count == 0) _used.DequeueAmount(true);
             bool allEq;
             double sum = PrioritySum(out allEq);
             RXNode<PriorityNode<T>> tRet = null;
