@@ -267,7 +267,7 @@ namespace UseFullness
 				uni = false;
 			foreach (T i in other)
 			{
-				uni |= !_set.Remove(i) || addItem(i);
+				uni |= _set.Remove(i) || addItem(i);
 			}
 			if (uni)
 			{
@@ -419,8 +419,8 @@ namespace UseFullness
 			HiscoreSet<T> ret = new HiscoreSet<T>(Capacity, Comparer);
 			foreach (T i in _set)
 			{
-				if (Comparer.Compare(i, lowerValue) < 0) continue;
-				if (Comparer.Compare(i, upperValue) > 0)
+				if (Comparer.Compare(i, upperValue) > 0) continue;
+				if (Comparer.Compare(i, lowerValue) < 0)
 					break;
 				else
 					ret.Add(i);

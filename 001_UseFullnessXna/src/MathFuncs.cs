@@ -1264,7 +1264,7 @@ namespace UseFullness
         {
             var hashset = new HashSet<Int32>();
 
-            for (Int32 i = 1; i * i <= value; ++i)
+            for (Int32 i = 1; i * i <= Math.Abs(value); ++i)
             {
                 if (value % i != 0) continue;
 
