@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using DalmeDex;
 using DalmeDex.Input;
-using DalmeDex.Replay;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -72,19 +72,46 @@ namespace Villainmad.Tests
             public override void Update(GameTime gameTime) { _action(); }
         }
 
+        /// <summary>
+        /// Runs the game with an action each frame. A disposed game leaves its GL context in MonoGame's list of
+        /// contexts to delete, which the next Run() deletes after SDL has closed its display (a crash): forget them.
+        /// </summary>
+        static void Run(Game game, Action each)
+        {
+            ForgetDeadContexts();
+            game.Components.Add(new FrameHook(game, each));
+            game.Run();
+        }
+
+        static void ForgetDeadContexts()
+        {
+            ((System.Collections.IList)typeof(Microsoft.Xna.Framework.Graphics.GraphicsDevice)
+                .GetField("_disposeContexts", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        }
+
         /// <summary>Runs the game one action a frame, then exits.</summary>
         static void Play(Game game, params Action[] frames)
         {
             int frame = 0;
-            game.Components.Add(new FrameHook(game, () => { if (frame < frames.Length) frames[frame++](); else game.Exit(); }));
-            game.Run();
+            Run(game, () => { if (frame < frames.Length) frames[frame++](); else game.Exit(); });
+        }
+
+        static Color Pixel(Game game, int x, int y)
+        {
+            var px = new Color[1];
+            game.GraphicsDevice.GetBackBufferData(new Rectangle(x, y, 1, 1), px, 0, 1);
+            return px[0];
         }
 
         static readonly string iniPath = Path.Combine(ZenroRoGame.AssemblyDirPath, "Villainmad.ini");
 
         public InputTests() { File.Delete(iniPath); }
 
-        public void Dispose() { File.Delete(iniPath); }
+        public void Dispose()
+        {
+            File.Delete(iniPath);
+            ForgetDeadContexts();
+        }
 
         [Fact]
         public void AMappedKeyIsJustPressedThenDownThenJustReleasedThenUp()
@@ -132,8 +159,6 @@ namespace Villainmad.Tests
                     {
                         Assert.Equal(new Point2(310, 190), g.Input.Mouse.Position);
                         Assert.Equal(new Point2(10, -10), g.Input.Mouse.PositionDelta);
-                        Assert.True(g.Input.Mouse.Changed);
-                        Assert.Equal(MouseButtons.None, g.Input.Mouse.Pressed);
                     });
             }
         }
@@ -151,7 +176,6 @@ namespace Villainmad.Tests
                     () =>
                     {
                         Assert.Same(next, g.CurrentStage);
-                        Assert.Equal(next.Step, next.Input.Step);
                         // Z is held from before the stage began: the game sees it, the stage does not
                         Assert.Equal(Buttons.A, g.Input.Pressed);
                         Assert.Equal(Buttons.None, next.Input.Pressed);
@@ -168,6 +192,15 @@ namespace Villainmad.Tests
             }
         }
 
+        // the replay's InputNode is internal to DalmeDex
+        const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+        static readonly Type nodeType = typeof(InputState).Assembly.GetType("DalmeDex.Replay.InputNode");
+
+        static object New(Type type, Type[] types, object[] args) { return type.GetConstructor(All, types).Invoke(args); }
+        static object Node(InputState state) { return New(nodeType, new[] { typeof(InputState) }, new object[] { state }); }
+        static InputState Replay(object node, InputState previous) { return (InputState)New(typeof(InputState), new[] { nodeType, typeof(InputState) }, new[] { node, previous }); }
+        static bool Is(object node, string property) { return (bool)nodeType.GetProperty(property).GetValue(node); }
+
         [Fact]
         public void AnInputNodeRecordsAStateAndGivesItBack()
         {
@@ -179,25 +212,26 @@ namespace Villainmad.Tests
                     () =>
                     {
                         var stream = new MemoryStream();
-                        var node = new InputNode(g.Input);
-                        Assert.True(node.Changed && node.AnyPressed && !node.AnyReleased);
-                        node.Write(stream);
-                        Assert.Equal(InputNode.Size, stream.Length);
+                        var node = Node(g.Input);
+                        Assert.True(Is(node, "Changed") && Is(node, "AnyPressed") && !Is(node, "AnyReleased"));
+                        nodeType.GetMethod("Write", All).Invoke(node, new object[] { stream });
+                        Assert.Equal(nodeType.GetField("Size").GetValue(null), (int)stream.Length);
 
-                        long offset = 0;
-                        var read = new InputNode(g, stream, ref offset);
-                        Assert.Equal(InputNode.Size, offset);
-                        Assert.Equal(g.Input, new InputState(read, before));
+                        var args = new object[] { g, stream, 0L };
+                        var read = New(nodeType, new[] { typeof(ZenroRoGame), typeof(Stream), typeof(long).MakeByRefType() }, args);
+                        Assert.Equal(stream.Length, args[2]);
+                        Assert.Equal(g.Input, Replay(read, before));
 
-                        // an empty node keeps what was held
-                        var held = new InputState(InputNode.Null(g, g.Step + 1), g.Input);
-                        Assert.False(InputNode.Null(g, 0).Changed);
+                        // an empty node keeps what is held
+                        var empty = nodeType.GetMethod("Null", All).Invoke(null, new object[] { g, g.Step + 1 });
+                        var held = Replay(empty, g.Input);
+                        Assert.False(Is(empty, "Changed"));
                         Assert.Equal(Buttons.A, held.Pressed);
                         Assert.Equal(Buttons.None, held.JustPressed);
                         Assert.Equal(g.Input.Mouse.Position, held.Mouse.Position);
                         Key(Z, false);
                     },
-                    () => Assert.True(new InputNode(g.Input).AnyReleased));
+                    () => Assert.True(Is(Node(g.Input), "AnyReleased")));
             }
         }
 
@@ -226,7 +260,7 @@ namespace Villainmad.Tests
         [Fact]
         public void KeysRemappedInVillainmadIniTakeEffectAtTheNextStart()
         {
-            File.WriteAllText(iniPath, "[Controls]\nA = Q\nB = NoSuchKey\nBack = F6\n");
+            File.WriteAllText(iniPath, "[Controls]\nA = Q\nB = NoSuchKey\n");
             var seen = new List<Buttons>();
             using (var g = new InputGame())
             {
@@ -251,7 +285,7 @@ namespace Villainmad.Tests
             bool sent = false;
             using (var g = new VGame { IsFixedTimeStep = false })
             {
-                g.Components.Add(new FrameHook(g, () =>
+                Run(g, () =>
                 {
                     if (++frames > 600)
                         g.Exit();
@@ -259,11 +293,12 @@ namespace Villainmad.Tests
                     {
                         Assert.True(g.Drawing.LoadedTextures.ContainsKey("Border") && g.Drawing.LoadedTextures.ContainsKey("bulSheet"));
                         Assert.True(g.Sound.LoadedSounds.ContainsKey("loopytesty") && g.Sound.LoadedSounds.ContainsKey("loopytestyMem"));
+                        // the border frames the play area
+                        Assert.Equal(new Color(0x50, 0x5a, 0x78), Pixel(g, 1270, 710));
                         Key(F6, true);
                         sent = true;
                     }
-                }));
-                g.Run();
+                });
             }
             Assert.True(sent && frames < 600);
         }

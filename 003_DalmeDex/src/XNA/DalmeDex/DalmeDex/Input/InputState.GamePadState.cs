@@ -77,8 +77,8 @@ namespace DalmeDex.Input
 
             internal GamePadState(Replay.InputNode iNode, GamePadState previous)
             {
-                JustPressed = iNode.JustPressed;
-                JustReleased = iNode.JustReleased;
+                JustPressed = iNode.GamepadPressed;
+                JustReleased = iNode.GamepadReleased;
 
                 Pressed = (previous.Pressed | JustPressed) & ~JustReleased;
 
