@@ -9,7 +9,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
-namespace Villainmad.Tests
+namespace Villainmad.Tests.DalmeDex
 {
     /// <summary>
     /// Input states (game and stage), the replay InputNode, RandomInput/RandomUpdate and the keys of Villainmad.ini.
