@@ -70,7 +70,7 @@ namespace Villainmad
                     if (j == 0 && i == 0) continue;
                     else test.Add(new AnimationFrame(new Rectangle(this.diamStart.X + j * this.diamSize.X, this.diamStart.Y + i * diamSize.Y, this.diamSize.X, this.diamSize.Y), SpriteEffects.None));
             
-            this.diamondAnim = new Animation(test, texBullet, this.Game.Drawing);
+            this.diamondAnim = new Animation(test, texBullet, this.Game.Drawing, 0);
 
             this.Game.Load(new VStage(this));
         }

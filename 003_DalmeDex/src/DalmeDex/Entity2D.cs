@@ -207,7 +207,7 @@ namespace DalmeDex
             // ReSharper disable ConditionIsAlwaysTrueOrFalse
             if (options.RotateOffset)
                 offset = offset.RotateRadians(AngleRadians);
-            var myPos = options.RoundPosition ? Position.Round() : Position;
+            var myPos = options.RoundPosition ? VectorExtensions.Round(Position) : Position;
             offset = offset + myPos;
         }
         #region Simple Texture string name

@@ -47,9 +47,9 @@ namespace DalmeDex.Graphics
                     res2.Add(value, state);
                 }
 
-                res1.Add(val, res2.AsReadOnly());
+                res1.Add(val, UseFullness.Linq.CollectionExtensions.AsReadOnly(res2));
             }
-            sampStates = res1.AsReadOnly();
+            sampStates = UseFullness.Linq.CollectionExtensions.AsReadOnly(res1);
         }
 
         #region IGameElement
