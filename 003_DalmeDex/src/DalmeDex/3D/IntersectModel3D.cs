@@ -218,6 +218,7 @@ namespace DalmeDex
                 else
                 {
                     var bound = CoarseBound.Value;
+                    bound.Center -= offset;
                     if (!bound.Intersects(other.CoarseBound.Value))
                         return IntersectType.Disjoint;
                 }

@@ -157,6 +157,7 @@ namespace DalmeDex
 			{
 				_r = -radius;
 				yawRadians -= AngleVector2.HalfRadiansInCircle;
+				pitchRadians = AngleVector2.HalfRadiansInCircle - pitchRadians;
 			}
 			else
 				_r = radius;
@@ -164,7 +165,7 @@ namespace DalmeDex
 			if (_pitch > AngleVector2.HalfRadiansInCircle)
 			{
 				yawRadians += AngleVector2.HalfRadiansInCircle;
-				_pitch -= AngleVector2.HalfRadiansInCircle;
+				_pitch = AngleVector2.RadiansInCircle - _pitch;
 			}
 			_yaw = AngleVector2.CheckAngleRadians(yawRadians);
 		}

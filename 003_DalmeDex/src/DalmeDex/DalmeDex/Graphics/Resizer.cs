@@ -110,8 +110,8 @@ namespace DalmeDex
         }
         public override Vector2 GetScale(Size size)
         {
-            var x=size.Width/Size.Width;
-            var y=size.Height/Size.Height;
+            var x=Size.Width/size.Width;
+            var y=Size.Height/size.Height;
             return new Vector2(x, y);
         }
         public override Resizer Clone()
