@@ -41,6 +41,7 @@ namespace DalmeDex.Graphics {
                 Flip = this.Flip ^ frame.Flip,
                 SourceRectangle = frame.SourceRectangle,
                 BlendState = this.BlendState,
+                Resize = this.Resize,
                 AngleRadians = this.AngleRadians + frame.AngleOffsetRadians,
                 Origin = frame.Origin
             };

@@ -625,7 +625,7 @@ namespace DalmeDex.Graphics
             Rectangle texRect;
             SpriteEffects swap = SpriteEffects.None;
             float angle = 0;
-            if (options.RectangleMode.HasAnyFlags(RectangleMode.HorizontalRight | RectangleMode.HorizontalLeft | RectangleMode.VerticalTop | RectangleMode.VerticalBottom))
+            if (options.RectangleMode.HasAnyFlags(RectangleMode.HorizontalRight | RectangleMode.HorizontalLeft | RectangleMode.VerticalTop | RectangleMode.VerticalBottom | RectangleMode.GradientDiagonal))
             {
                 if (options.RectangleMode.HasAllFlags(RectangleMode.GradientVertical))
                 {
@@ -642,7 +642,7 @@ namespace DalmeDex.Graphics
                     texRect = gradientDiagonal;
                     if (options.RectangleMode.HasAllFlags(RectangleMode.DiagonalTopRight)) swap |= SpriteEffects.FlipHorizontally;
                 }
-                if ((options.RectangleMode & RectangleMode.VerticalBottom) != 0)
+                if ((options.RectangleMode & (RectangleMode.VerticalBottom ^ RectangleMode.VerticalTop)) != 0)
                 {
                     swap |= SpriteEffects.FlipVertically;
                 }
