@@ -59,7 +59,7 @@ namespace Villainmad.Tests.DalmeDex
 
         class SceneState : GameState<Scene>
         {
-            TextureImage white, strip, halves;
+            TextureImage white, strip, halves, image;
 
             public SceneState(Scene game) : base(game) { }
 
@@ -70,6 +70,12 @@ namespace Villainmad.Tests.DalmeDex
                 white = Make(4, 4, (x, y) => Color.White);
                 strip = Make(20, 4, (x, y) => Color.White);
                 halves = Make(16, 8, (x, y) => x < 8 ? Color.Red : Color.Blue);
+                using (var bitmap = new System.Drawing.Bitmap(4, 4))
+                {
+                    using (var g = System.Drawing.Graphics.FromImage(bitmap))
+                        g.Clear(System.Drawing.Color.Orange);
+                    image = new TextureImage(Game.Drawing, bitmap);
+                }
             }
 
             TextureImage Make(int w, int h, Func<int, int, Color> pixel)
@@ -94,6 +100,7 @@ namespace Villainmad.Tests.DalmeDex
                 d.Draw2DSprite(white, new Vector2(500, 100), new DrawSpriteOptions { Tint = Color.Red, Origin = Vector2.Zero, Resize = new Size(40, 20) });
                 d.Draw2DSprite(strip, new Vector2(600, 100), new DrawSpriteOptions { Tint = Color.Lime, AngleDegrees = 90 });
                 d.Draw2DSprite("no such texture", new Vector2(700, 100), new DrawSpriteOptions());
+                image.Draw2DSprite(new Vector2(950, 100), new DrawSpriteOptions { Resize = 5f });
 
                 var anim = new Animation(new[] { new AnimationFrame(new Rectangle(0, 0, 8, 8), SpriteEffects.None),
                     new AnimationFrame(new Rectangle(8, 0, 8, 8), SpriteEffects.None) }, halves, 1);
@@ -162,6 +169,14 @@ namespace Villainmad.Tests.DalmeDex
             AssertColor(Color.Lime, 600, 92);
             AssertColor(Color.Lime, 600, 107);
             AssertColor(Color.Black, 607, 100);
+        }
+
+        [Fact]
+        public void SystemDrawingImageBecomesATexture()
+        {
+            AssertColor(new Color(255, 165, 0), 950, 100);
+            AssertColor(new Color(255, 165, 0), 941, 91);
+            AssertColor(Color.Black, 962, 100);
         }
 
         [Fact]
