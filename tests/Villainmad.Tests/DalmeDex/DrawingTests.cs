@@ -13,6 +13,7 @@ namespace Villainmad.Tests.DalmeDex
     /// <summary>
     /// Runs a game whose state draws one scene through the DrawingSystem, then reads the back buffer.
     /// </summary>
+    [Collection("MonoGame")]
     public class DrawingTests : IClassFixture<DrawingTests.Scene>
     {
         public sealed class Scene : ZenroRoGame
