@@ -64,6 +64,7 @@ namespace DalmeDex.Audio
                 string dataChunk = new string(reader.ReadChars(4));
                 while (!dataChunk.Equals("data", StringComparison.InvariantCultureIgnoreCase))
                 {
+                    reader.ReadBytes(reader.ReadInt32());
                     dataChunk = new string(reader.ReadChars(4));
                 }
                 if (dataChunk != "data")

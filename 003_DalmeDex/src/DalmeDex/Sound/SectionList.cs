@@ -318,7 +318,7 @@ namespace DalmeDex.Audio
             if (item.Position < 0 || item.Length < 0 || item.Position > File.Full.Length)
                 return false;
             if (item.End > File.Full.End)
-                item = new AudioSection(item.Position, item.End - File.Full.End);
+                item = new AudioSection(item.Position, File.Full.End - item.Position);
 
             _items.Insert(index, item);
             return true;

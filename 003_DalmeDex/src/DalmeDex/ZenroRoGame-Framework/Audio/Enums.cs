@@ -29,7 +29,10 @@ namespace DalmeDex.Audio
         /// <summary>
         /// The enqueued stream is queued, and changeover occures when the current stream completes.
         /// </summary>
-        EndOfQueue
+        EndOfQueue,
+        NextImmediateLooping = NextSection,
+        QueueLooping = EndOfQueue,
+        InterruptLooping = Interrupt
     }
     
     /// <summary>
