@@ -8,7 +8,6 @@ using System.Diagnostics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -450,14 +449,10 @@ namespace DalmeDex
         {
             if (!graphics.IsFullScreen)
             {
-                var form = (System.Windows.Forms.Form)System.Windows.Forms.Control.FromHandle(Window.Handle);
-                var screen = System.Windows.Forms.Screen.FromControl(form);
-                var bounds = screen.WorkingArea.Size;
-                var scrX = screen.WorkingArea.X;
-                var scrY = screen.WorkingArea.Y;
-                var x = Math.Max(scrX, (bounds.Width - graphics.PreferredBackBufferWidth) / 2);
-                var y = Math.Max(scrY, (bounds.Height - graphics.PreferredBackBufferHeight) / 2);
-                form.Location = new System.Drawing.Point(x, y);
+                var bounds = GraphicsAdapter.DefaultAdapter.CurrentDisplayMode;
+                var x = Math.Max(0, (bounds.Width - graphics.PreferredBackBufferWidth) / 2);
+                var y = Math.Max(0, (bounds.Height - graphics.PreferredBackBufferHeight) / 2);
+                Window.Position = new Point(x, y);
             }
         }
 

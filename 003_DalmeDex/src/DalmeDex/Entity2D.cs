@@ -123,7 +123,7 @@ namespace DalmeDex
             set
             {
                 _rotSpeed = value == null ? (float?)null :
-                    MathHelper.ToRadians(value.Value.CheckRotationDegrees());
+                    MathHelper.ToRadians(AngleVector2.CheckRotationDegrees(value.Value));
             }
         }
 

@@ -5,7 +5,7 @@ namespace DalmeDex.Foundation
 {
 	static class ExceptionHelper
 	{
-		public static T CheckNullDisposed<T>(T obj, string paramName) where T : IDisposableCheck
+		public static T CheckNullDisposed<T>(this T obj, string paramName) where T : IDisposableCheck
 		{
 			if (obj == null)
 				throw new ArgumentNullException(paramName);
@@ -17,15 +17,15 @@ namespace DalmeDex.Foundation
 		{
 			return CheckNullDisposed(game, nameof(game));
 		}
-		public static GameState CheckNullDisposed(GameState gameState)
+		public static GameState CheckNullDisposed(this GameState gameState)
 		{
 			return CheckNullDisposed(gameState, nameof(gameState));
 		}
-		public static Stage CheckNullDisposed(Stage stage)
+		public static Stage CheckNullDisposed(this Stage stage)
 		{
 			return CheckNullDisposed(stage, nameof(stage));
 		}
-		public static Layer2D CheckNullDisposed(Layer2D layer)
+		public static Layer2D CheckNullDisposed(this Layer2D layer)
 		{
 			return CheckNullDisposed(layer, nameof(layer));
 		}
@@ -43,7 +43,7 @@ namespace DalmeDex.Foundation
 		{
 			return CheckNullDisposed(entity, nameof(entity));
 		}
-		public static DalmeDex.Graphics.DrawingSystem CheckNullDisposed(DalmeDex.Graphics.DrawingSystem drawing)
+		public static DalmeDex.Graphics.DrawingSystem CheckNullDisposed(this DalmeDex.Graphics.DrawingSystem drawing)
 		{
 			return CheckNullDisposed(drawing, nameof(drawing));
 		}
@@ -66,7 +66,7 @@ namespace DalmeDex.Foundation
 		{
 			return new ArgumentException("The specified collection is empty.", argName);
 		}
-		internal static TChild ParentMismatch<TParent, TChild>(TParent parent, TChild child, TParent childParent)
+		internal static TChild ParentMismatch<TParent, TChild>(this TParent parent, TChild child, TParent childParent)
 		{
 			if (!object.ReferenceEquals(parent, childParent))
 			{

@@ -11,7 +11,7 @@ namespace DalmeDex {
     /// <summary>
     /// Base class for containers of <see cref="Entity"/>, all of which are updated and drawn when required.
     /// </summary>
-    public abstract class GameState : Foundation.FadeUser, Foundation.IDrawUpdateBegin {
+    public abstract class GameState : Foundation.FadeUser, Foundation.IDrawUpdateBegin, Microsoft.Xna.Framework.IGameComponent {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         ZenroRoGame _game;
 

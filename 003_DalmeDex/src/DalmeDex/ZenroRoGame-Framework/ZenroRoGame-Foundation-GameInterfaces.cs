@@ -119,4 +119,11 @@ namespace DalmeDex.Foundation
 		}
 	}
     #endregion
+
+    #region IEntity3D
+	public interface IEntity3D :
+        IEntity<Vector3>
+	{
+	}
+    #endregion
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
-using UFHelper;
 using DalmeDex.Foundation;
 using DalmeDex.Linq;
 

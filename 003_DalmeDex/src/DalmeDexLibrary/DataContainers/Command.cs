@@ -1,5 +1,3 @@
-using UFHelper;
-
 using UseFullness;
 using DalmeDex.Foundation;
 

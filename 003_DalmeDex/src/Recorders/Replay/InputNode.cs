@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using System.IO;
 using Microsoft.Xna.Framework;
-using UFHelper;
 using DalmeDex.Foundation;
 using DalmeDex.Input;
 using DalmeDex.Linq;

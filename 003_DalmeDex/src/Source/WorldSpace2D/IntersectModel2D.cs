@@ -2,7 +2,6 @@ namespace DalmeDex
 {
 	using System;
 	using System.Collections.Generic;
-	using Linq = DalmeDex.Linq;
 	using Microsoft.Xna.Framework;
 	using DalmeDex.Foundation;
 	

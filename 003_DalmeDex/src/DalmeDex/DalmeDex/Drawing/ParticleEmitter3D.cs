@@ -3,7 +3,6 @@ using System.Diagnostics;
 using Microsoft.Xna.Framework;
 using UseFullness;
 using DalmeDex.Foundation;
-using DalmeDex.Games;
 using DalmeDex.Graphics;
 
 namespace DalmeDex

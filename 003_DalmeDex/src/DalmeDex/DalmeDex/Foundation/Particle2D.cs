@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using UseFullness;
 using DalmeDex.Foundation;
-using DalmeDex.Games;
 using DalmeDex.Graphics;
 
 namespace DalmeDex

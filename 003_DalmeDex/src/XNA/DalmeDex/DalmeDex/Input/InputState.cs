@@ -2,7 +2,6 @@ using System;
 
 using Microsoft.Xna.Framework.Input;
 
-using DalmeDex.Input.Serialization;
 using DalmeDex.Linq;
 using UseFullness;
 
