@@ -684,7 +684,7 @@ namespace DalmeDex
                 CurLoadingCode = LoadingCode.StageEndingOld;
                 if (CurrentStage != null)
                 {
-                    CurrentStage.EndRun();
+                    CurrentStage.DoEndRun();
                     CurrentStage.Dispose();
                     CurrentStage = null;
                 }
