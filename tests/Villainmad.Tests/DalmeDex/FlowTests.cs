@@ -1,15 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using DalmeDex;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using UseFullness;
 using UseFullness.Ini;
 using Xunit;
 
-namespace Villainmad.Tests
+namespace Villainmad.Tests.DalmeDex
 {
     /// <summary>
     /// Game flow: loading of states, stages, loading screens and menus; commands; fades; layers.
@@ -54,10 +57,12 @@ namespace Villainmad.Tests
         {
             readonly string _name;
             public Action OnUpdate;
+            public AudioLoader[] Sounds = new AudioLoader[0];
             public TestStage(GameState state, string name) : base(state) { _name = name; }
             List<string> Log { get { return ((TestGame)Game).Log; } }
             protected override Layer2D[] Initialize2DLayers() { return null; }
             public override TextureLoader[] Texture2DList { get { return new TextureLoader[0]; } }
+            public override AudioLoader[] SoundFileList { get { return Sounds; } }
             public override void BeginRun() { Log.Add(_name + ".BeginRun"); }
             public override void EndRun() { Log.Add(_name + ".EndRun"); }
             public override void OnResume() { Log.Add(_name + ".OnResume"); }
@@ -77,6 +82,15 @@ namespace Villainmad.Tests
             protected override void Draw(GameTime gameTime) { }
         }
 
+        /// <summary>
+        /// MonoGame 3.8 shuts OpenAL down when a game is disposed and never starts it again by itself.
+        /// </summary>
+        static void RestartAudio()
+        {
+            typeof(SoundEffect).GetField("_systemState", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
+            SoundEffect.Initialize();
+        }
+
         static void Ticks(Game game, int count)
         {
             for (int i = 0; i < count; i++) game.Tick();
@@ -92,6 +106,7 @@ namespace Villainmad.Tests
         [Fact]
         public void LoadingAStateThroughALoadingScreenEndsTheOldAndBeginsTheNew()
         {
+            RestartAudio();
             using (var g = new TestGame { FirstTextures = new[] { "bulSheet" } })
             {
                 g.RunOneFrame();
@@ -102,14 +117,14 @@ namespace Villainmad.Tests
 
                 var b = new TestState(g, "B", "Border");
                 var screen = new TestScreen(g);
-                g.Load(b, new TestStage(b, "B1"), screen);
+                g.Load(b, new TestStage(b, "B1") { Sounds = new AudioLoader[] { "loopytesty" } }, screen);
                 Assert.Same(a, g.CurrentGameState);
                 g.Tick();
 
                 Assert.Equal(new[] { "A.EndRun", "A1.EndRun", "B.Initialize", "B.BeginRun", "B1.BeginRun" }, g.Log);
                 Assert.True(a.IsDisposed && a1.IsDisposed);
                 Assert.Same(b, g.CurrentGameState);
-                Assert.Equal(1, screen.LoadingMaxTotal);
+                Assert.Equal(2, screen.LoadingMaxTotal);
                 Assert.Equal(screen.LoadingMaxTotal, screen.LoadingItemsTotal);
                 // the old state's texture is unloaded, the new one's is loaded
                 Assert.True(g.Drawing.LoadedTextures.ContainsKey("Border"));
@@ -198,6 +213,7 @@ namespace Villainmad.Tests
         [Fact]
         public void VillainmadStartsCentredAndFadesItsLoadingScreenInAndOut()
         {
+            RestartAudio();
             using (var g = new VGame())
             {
                 g.IsFixedTimeStep = false;
@@ -209,8 +225,9 @@ namespace Villainmad.Tests
                 Assert.True(File.Exists(Path.Combine(ZenroRoGame.AssemblyDirPath, "Villainmad.ini")));
 
                 // the loading screen's red frame fades in from black; the bar is empty until loading
-                Assert.Equal(Color.Black, Pixel(g, 130, 130));
-                Ticks(g, 15);
+                g.Tick();
+                Assert.InRange(Pixel(g, 130, 130).R, 0, 16);
+                Ticks(g, 14);
                 Assert.InRange(Pixel(g, 130, 130).R, 90, 170);
                 Assert.Equal(Color.Black, Pixel(g, 1140, 190));
                 Ticks(g, 16);
@@ -220,6 +237,7 @@ namespace Villainmad.Tests
 
                 // it fades out to black, then the state begins and loads its stage
                 Ticks(g, 15);
+                Assert.InRange(Pixel(g, 130, 130).R, 0, 16);
                 Assert.Null(g.CurrentGameState);
                 g.Tick();
                 Assert.Equal("VState", g.CurrentGameState.GetType().Name);
@@ -227,7 +245,7 @@ namespace Villainmad.Tests
                 g.Tick();
                 Assert.Equal("VStage", g.CurrentStage.GetType().Name);
                 Ticks(g, 10);
-                Assert.NotEmpty(g.CurrentStage.Layers[0].ParticleEmitters[0].ParticleCollection);
+                Assert.NotEmpty(g.CurrentStage.Layers[0].ParticleEmitters.First().ParticleCollection);
             }
         }
     }
