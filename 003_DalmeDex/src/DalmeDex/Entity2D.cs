@@ -123,7 +123,7 @@ namespace DalmeDex
             set
             {
                 _rotSpeed = value == null ? (float?)null :
-                    MathHelper.ToRadians(value.Value.CheckRotationDegrees());
+                    MathHelper.ToRadians(AngleVector2.CheckRotationDegrees(value.Value));
             }
         }
 
@@ -207,7 +207,7 @@ namespace DalmeDex
             // ReSharper disable ConditionIsAlwaysTrueOrFalse
             if (options.RotateOffset)
                 offset = offset.RotateRadians(AngleRadians);
-            var myPos = options.RoundPosition ? Position.Round() : Position;
+            var myPos = options.RoundPosition ? VectorExtensions.Round(Position) : Position;
             offset = offset + myPos;
         }
         #region Simple Texture string name
