@@ -19,7 +19,7 @@ namespace Villainmad.Tests.DalmeDex
     /// The games run under Xvfb, one at a time.
     /// </summary>
     [Collection("MonoGame")]
-    public class FlowTests
+    public class FlowTests : IDisposable
     {
         class TestGame : ZenroRoGame
         {
@@ -89,6 +89,16 @@ namespace Villainmad.Tests.DalmeDex
         {
             typeof(SoundEffect).GetField("_systemState", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
             SoundEffect.Initialize();
+        }
+
+        /// <summary>
+        /// A disposed game leaves its GL context in MonoGame's list of contexts to delete, which a later
+        /// Run() deletes after SDL has closed its display (a crash): forget them.
+        /// </summary>
+        public void Dispose()
+        {
+            ((System.Collections.IList)typeof(GraphicsDevice)
+                .GetField("_disposeContexts", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         }
 
         static void Ticks(Game game, int count)
