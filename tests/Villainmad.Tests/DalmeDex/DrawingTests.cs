@@ -25,7 +25,9 @@ namespace Villainmad.Tests.DalmeDex
 
             public Scene()
             {
-                Run();
+                IsFixedTimeStep = false;
+                RunOneFrame();
+                while (Pixels == null && frames < 600) Tick();
             }
 
             protected override string GameName { get { return "DrawingTests"; } }
@@ -40,7 +42,7 @@ namespace Villainmad.Tests.DalmeDex
 
             protected override bool BeginDraw()
             {
-                if (++frames > 600) Exit();
+                frames++;
                 return base.BeginDraw();
             }
 
@@ -52,7 +54,6 @@ namespace Villainmad.Tests.DalmeDex
                     Width = GraphicsDevice.PresentationParameters.BackBufferWidth;
                     Pixels = new Color[Width * GraphicsDevice.PresentationParameters.BackBufferHeight];
                     GraphicsDevice.GetBackBufferData(Pixels);
-                    Exit();
                 }
                 base.EndDraw();
             }
