@@ -21,13 +21,13 @@ namespace Villainmad.Tests.DalmeDex
             public Color[] Pixels;
             public int Width;
             public bool Drawn;
-            int frames, drawnFrames;
+            int drawnFrames;
 
             public Scene()
             {
                 IsFixedTimeStep = false;
                 RunOneFrame();
-                while (Pixels == null && frames < 600) Tick();
+                for (int i = 0; Pixels == null && i < 600; i++) Tick();
             }
 
             protected override string GameName { get { return "DrawingTests"; } }
@@ -38,12 +38,6 @@ namespace Villainmad.Tests.DalmeDex
             {
                 stage = null;
                 return new SceneState(this);
-            }
-
-            protected override bool BeginDraw()
-            {
-                frames++;
-                return base.BeginDraw();
             }
 
             protected override void EndDraw()
