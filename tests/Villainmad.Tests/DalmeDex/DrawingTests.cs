@@ -21,11 +21,13 @@ namespace Villainmad.Tests.DalmeDex
             public Color[] Pixels;
             public int Width;
             public bool Drawn;
-            int frames, drawnFrames;
+            int drawnFrames;
 
             public Scene()
             {
-                Run();
+                IsFixedTimeStep = false;
+                RunOneFrame();
+                for (int i = 0; Pixels == null && i < 600; i++) Tick();
             }
 
             protected override string GameName { get { return "DrawingTests"; } }
@@ -38,12 +40,6 @@ namespace Villainmad.Tests.DalmeDex
                 return new SceneState(this);
             }
 
-            protected override bool BeginDraw()
-            {
-                if (++frames > 600) Exit();
-                return base.BeginDraw();
-            }
-
             protected override void EndDraw()
             {
                 // the first frames under Xvfb read back empty
@@ -52,7 +48,6 @@ namespace Villainmad.Tests.DalmeDex
                     Width = GraphicsDevice.PresentationParameters.BackBufferWidth;
                     Pixels = new Color[Width * GraphicsDevice.PresentationParameters.BackBufferHeight];
                     GraphicsDevice.GetBackBufferData(Pixels);
-                    Exit();
                 }
                 base.EndDraw();
             }
