@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using DalmeDex;
 using DalmeDex.Audio;
@@ -103,9 +102,7 @@ namespace Villainmad.Tests.DalmeDex
             File.WriteAllText(Path.Combine(sfx, "audioClip.amad"), "File = audioTone.wav\nStreamCode = Memory\n" + sections);
             File.WriteAllText(Path.Combine(sfx, "audioStream.amad"), "File = audioTone.wav\nStreamCode = FileStream\n" + sections);
             File.WriteAllText(Path.Combine(sfx, "audioNegative.amad"), "File = audioTone.wav\nFormat = Negative\n");
-            // MonoGame 3.8 shuts OpenAL down when a game is disposed and never starts it again by itself.
-            typeof(SoundEffect).GetField("_systemState", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
-            SoundEffect.Initialize();
+            MonoGameTests.RestartAudio();
             var game = new TestGame();
             game.RunOneFrame();
             return game;

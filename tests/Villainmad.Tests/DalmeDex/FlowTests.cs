@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using DalmeDex;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using UseFullness;
@@ -82,23 +80,9 @@ namespace Villainmad.Tests.DalmeDex
             protected override void Draw(GameTime gameTime) { }
         }
 
-        /// <summary>
-        /// MonoGame 3.8 shuts OpenAL down when a game is disposed and never starts it again by itself.
-        /// </summary>
-        static void RestartAudio()
-        {
-            typeof(SoundEffect).GetField("_systemState", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
-            SoundEffect.Initialize();
-        }
-
-        /// <summary>
-        /// A disposed game leaves its GL context in MonoGame's list of contexts to delete, which a later
-        /// Run() deletes after SDL has closed its display (a crash): forget them.
-        /// </summary>
         public void Dispose()
         {
-            ((System.Collections.IList)typeof(GraphicsDevice)
-                .GetField("_disposeContexts", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            MonoGameTests.ForgetDeadContexts();
         }
 
         static void Ticks(Game game, int count)
@@ -106,17 +90,10 @@ namespace Villainmad.Tests.DalmeDex
             for (int i = 0; i < count; i++) game.Tick();
         }
 
-        static Color Pixel(Game game, int x, int y)
-        {
-            var px = new Color[1];
-            game.GraphicsDevice.GetBackBufferData(new Rectangle(x, y, 1, 1), px, 0, 1);
-            return px[0];
-        }
-
         [Fact]
         public void LoadingAStateThroughALoadingScreenEndsTheOldAndBeginsTheNew()
         {
-            RestartAudio();
+            MonoGameTests.RestartAudio();
             using (var g = new TestGame { FirstTextures = new[] { "bulSheet" } })
             {
                 g.RunOneFrame();
@@ -207,23 +184,23 @@ namespace Villainmad.Tests.DalmeDex
                 int ended = 0;
                 state.Fade(Color.White, Color.Transparent, 10, () => ended++);
                 g.Tick();
-                Assert.Equal(Color.White, Pixel(g, 640, 360));
+                Assert.Equal(Color.White, MonoGameTests.Pixel(g, 640, 360));
                 Ticks(g, 5);
-                Assert.InRange(Pixel(g, 640, 360).R, 90, 170);
+                Assert.InRange(MonoGameTests.Pixel(g, 640, 360).R, 90, 170);
                 Ticks(g, 5);
                 Assert.Equal(0, ended);
                 g.Tick();
                 Assert.Equal(1, ended);
                 Ticks(g, 2);
                 Assert.Equal(1, ended);
-                Assert.Equal(Color.Black, Pixel(g, 640, 360));
+                Assert.Equal(Color.Black, MonoGameTests.Pixel(g, 640, 360));
             }
         }
 
         [Fact]
         public void VillainmadStartsCentredAndFadesItsLoadingScreenInAndOut()
         {
-            RestartAudio();
+            MonoGameTests.RestartAudio();
             using (var g = new VGame())
             {
                 g.IsFixedTimeStep = false;
@@ -236,18 +213,18 @@ namespace Villainmad.Tests.DalmeDex
 
                 // the loading screen's red frame fades in from black; the bar is empty until loading
                 g.Tick();
-                Assert.InRange(Pixel(g, 130, 130).R, 0, 16);
+                Assert.InRange(MonoGameTests.Pixel(g, 130, 130).R, 0, 16);
                 Ticks(g, 14);
-                Assert.InRange(Pixel(g, 130, 130).R, 90, 170);
-                Assert.Equal(Color.Black, Pixel(g, 1140, 190));
+                Assert.InRange(MonoGameTests.Pixel(g, 130, 130).R, 90, 170);
+                Assert.Equal(Color.Black, MonoGameTests.Pixel(g, 1140, 190));
                 Ticks(g, 16);
-                Assert.Equal(Color.Red, Pixel(g, 130, 130));
-                Assert.Equal(Color.White, Pixel(g, 1140, 190)); // all of the state's items loaded
+                Assert.Equal(Color.Red, MonoGameTests.Pixel(g, 130, 130));
+                Assert.Equal(Color.White, MonoGameTests.Pixel(g, 1140, 190)); // all of the state's items loaded
                 Assert.Null(g.CurrentGameState);
 
                 // it fades out to black, then the state begins and loads its stage
                 Ticks(g, 15);
-                Assert.InRange(Pixel(g, 130, 130).R, 0, 16);
+                Assert.InRange(MonoGameTests.Pixel(g, 130, 130).R, 0, 16);
                 Assert.Null(g.CurrentGameState);
                 g.Tick();
                 Assert.Equal("VState", g.CurrentGameState.GetType().Name);

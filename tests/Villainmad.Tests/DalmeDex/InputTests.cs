@@ -73,20 +73,14 @@ namespace Villainmad.Tests.DalmeDex
         }
 
         /// <summary>
-        /// Runs the game with an action each frame. A disposed game leaves its GL context in MonoGame's list of
-        /// contexts to delete, which the next Run() deletes after SDL has closed its display (a crash): forget them.
+        /// Runs the game with an action each frame, after another game may have run in this process.
         /// </summary>
         static void Run(Game game, Action each)
         {
-            ForgetDeadContexts();
+            MonoGameTests.ForgetDeadContexts();
+            MonoGameTests.RestartAudio();
             game.Components.Add(new FrameHook(game, each));
             game.Run();
-        }
-
-        static void ForgetDeadContexts()
-        {
-            ((System.Collections.IList)typeof(Microsoft.Xna.Framework.Graphics.GraphicsDevice)
-                .GetField("_disposeContexts", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         }
 
         /// <summary>Runs the game one action a frame, then exits.</summary>
@@ -96,13 +90,6 @@ namespace Villainmad.Tests.DalmeDex
             Run(game, () => { if (frame < frames.Length) frames[frame++](); else game.Exit(); });
         }
 
-        static Color Pixel(Game game, int x, int y)
-        {
-            var px = new Color[1];
-            game.GraphicsDevice.GetBackBufferData(new Rectangle(x, y, 1, 1), px, 0, 1);
-            return px[0];
-        }
-
         static readonly string iniPath = Path.Combine(ZenroRoGame.AssemblyDirPath, "Villainmad.ini");
 
         public InputTests() { File.Delete(iniPath); }
@@ -110,7 +97,7 @@ namespace Villainmad.Tests.DalmeDex
         public void Dispose()
         {
             File.Delete(iniPath);
-            ForgetDeadContexts();
+            MonoGameTests.ForgetDeadContexts();
         }
 
         [Fact]
@@ -294,7 +281,7 @@ namespace Villainmad.Tests.DalmeDex
                         Assert.True(g.Drawing.LoadedTextures.ContainsKey("Border") && g.Drawing.LoadedTextures.ContainsKey("bulSheet"));
                         Assert.True(g.Sound.LoadedSounds.ContainsKey("loopytesty") && g.Sound.LoadedSounds.ContainsKey("loopytestyMem"));
                         // the border frames the play area
-                        Assert.Equal(new Color(0x50, 0x5a, 0x78), Pixel(g, 1270, 710));
+                        Assert.Equal(new Color(0x50, 0x5a, 0x78), MonoGameTests.Pixel(g, 1270, 710));
                         Key(F6, true);
                         sent = true;
                     }
