@@ -128,7 +128,7 @@ namespace Villainmad
             };
             Game.Drawing.Draw2DSprite(texBullet, postVect1, dso);
             dso.SourceRectangle = rectFuzz;
-            dso.Tint = new Color(1, 0, 1);
+            dso.Tint = new Color(1f, 0, 1);
             dso.AngleDegrees = spinY;
             Game.Drawing.Draw2DSprite(texBullet, postVect1, dso);
 
