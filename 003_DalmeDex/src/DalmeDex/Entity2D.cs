@@ -165,7 +165,7 @@ namespace DalmeDex
         internal sealed override void DoIntersect()
         {
             if (IsDisposed || IntersectModel == null ||
-                IntersectModel.CountPointsShapes == 0 ||
+                IntersectModel.CountPointsShapes == 0 &&
                 IntersectModel.RayCount == 0) return;
             foreach (var layer in Layer.Intersections)
             {

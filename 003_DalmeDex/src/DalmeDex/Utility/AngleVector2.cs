@@ -286,12 +286,12 @@ namespace DalmeDex
 
 		public static RangeFloat CheckAngleRadians(RangeFloat radians)
 		{
-			return _checkRange(radians, CheckAngleRadians, RadiansInCircle);
+			return _checkRange(radians, CheckAngleRadians, RangeFloat.TwoPi);
 		}
 
 		public static RangeFloat CheckAngleHalfRadians(RangeFloat radians)
 		{
-			return _checkRange(radians, CheckAngleRadians, HalfRadiansInCircle);
+			return _checkRange(radians, CheckAngleRadians, new RangeFloat(0, HalfRadiansInCircle));
 		}
 
 		public static RangeFloat CheckRotationRangeDegrees(RangeFloat degrees)

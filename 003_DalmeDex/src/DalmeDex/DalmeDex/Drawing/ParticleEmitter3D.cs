@@ -132,6 +132,7 @@ namespace DalmeDex
             if(basis==null) return null;
             var particle=basis.Clone(this);
             RegisterParticle(particle);
+            particle.Position=offset+Origin;
             return particle;
         }
     }

@@ -41,12 +41,14 @@ namespace DalmeDex
 
         public Particle3D(int lifespan, Vector3 velocity, Vector3 acceleration, Color tint, SpriteFrame frame, Vector2 scale, Vector2 scaleChange, float angleRadians, float rotateSpeedRadians) : base(lifespan, velocity, acceleration, tint, frame, scale, scaleChange, angleRadians)
             {
+            this.RotationSpeedRadians = rotateSpeedRadians;
         }
         
         internal Particle3D(ParticleEmitter3D emitter, int lifespan, Vector3 velocity, Vector3 acceleration, Color tint, SpriteFrame frame, Vector2 scale, Vector2 scaleChange, float angleRadians, float rotateRadians)
             : this(lifespan, velocity, acceleration, tint, frame, scale, scaleChange, angleRadians, rotateRadians)
         {
             this.Emitter = emitter;
+            this.BeginStep = emitter.Step;
         }
 		
 		/// <summary>
