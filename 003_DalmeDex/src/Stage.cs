@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 
 using UseFullness;
+using UseFullness.Linq;
 
 using DalmeDex.Foundation;
 using DalmeDex.Input;
@@ -50,6 +52,12 @@ namespace DalmeDex
         protected virtual void Initialize() { }
         readonly StructRefObfuscate<int> _nominalFps;
         RandomGen _randomGen;
+        LinkedList<ParticleEmitter3D> _partEmitters = new LinkedList<ParticleEmitter3D>();
+
+        internal void Register(ParticleEmitter3D emitter)
+        {
+            this._partEmitters.AddLast(emitter);
+        }
 
         /// <summary>
         /// Gets the textures to load for this stage.
@@ -148,6 +156,13 @@ namespace DalmeDex
 
             // Get (new) inputstate
             this.Input = new InputState(this);
+
+            this._partEmitters.RemoveAll((emitter) =>
+            {
+                if (!emitter.IsDisposed)
+                    emitter.Update();
+                return emitter.IsDisposed;
+            });
 
             // Proceed
             base.DoUpdate(gameTime);

@@ -757,6 +757,7 @@ namespace DalmeDex
             if (loadLoadingScreen != null)
             {
                 loadLoadingScreen = null;
+                UnloadUnnecessary();
             }
             CurLoadingCode = LoadingCode.None;
         }
@@ -768,6 +769,7 @@ namespace DalmeDex
             {
                 // must not be a system TextureImage, and not exist in either GameState or Stage TextureImage lists
                 if (!Drawing.sysTextures.Contains(ld.Value) &&
+                    (loadLoadingScreen == null || !texturesLoadingScreen.Contains(ld.Key)) &&
                     !texturesGameState.Contains(ld.Key) &&
                     !texturesStage.Contains(ld.Key))
                 {

@@ -126,7 +126,7 @@ namespace DalmeDex.Audio {
         /// Gets whether this AudioInstance is currently stopped.
         /// </summary>
         public bool IsStopped {
-            get { if(_instance == null) return true; return _instance.State == SoundState.Paused; }
+            get { if(_instance == null) return true; return _instance.State == SoundState.Stopped; }
         }
 
         /// <summary>
@@ -192,6 +192,7 @@ namespace DalmeDex.Audio {
 
             if(advance || this.QueueIndex < 0) {
                 if(_stopMode == EnqueueMode.NextSection) {
+                    this.QueueIndex = -1;
                     return;
                 }
 
@@ -202,6 +203,7 @@ namespace DalmeDex.Audio {
                 } else if(this.QueueIndex >= _queue.Count - 1) {
                     Debug.Write("Queue index is " + this.QueueIndex + ": ");
                     if(_stopMode == EnqueueMode.EndOfQueue) {
+                        this.QueueIndex = -1;
                         return;
                     }
                     if(_nextQueue != null) {

@@ -44,7 +44,7 @@ namespace DalmeDex.Audio
                 string subChunkID = new string(reader.ReadChars(4));
                 while (subChunkID != "fmt ")
                 {
-                    reader.ReadBytes(reader.ReadInt32());
+                    reader.ReadBytes((reader.ReadInt32() + 1) & ~1);
                     subChunkID = new string(reader.ReadChars(4));
                 }
                 int subChunkSize = reader.ReadInt32();
@@ -64,7 +64,7 @@ namespace DalmeDex.Audio
                 string dataChunk = new string(reader.ReadChars(4));
                 while (!dataChunk.Equals("data", StringComparison.InvariantCultureIgnoreCase))
                 {
-                    reader.ReadBytes(reader.ReadInt32());
+                    reader.ReadBytes((reader.ReadInt32() + 1) & ~1);
                     dataChunk = new string(reader.ReadChars(4));
                 }
                 if (dataChunk != "data")

@@ -41,6 +41,10 @@ namespace DalmeDex.Graphics {
                 Flip = this.Flip ^ frame.Flip,
                 SourceRectangle = frame.SourceRectangle,
                 BlendState = this.BlendState,
+                SamplerState = this.SamplerState,
+                RasterizerState = this.RasterizerState,
+                DepthStencilState = this.DepthStencilState,
+                Effect = this.Effect,
                 Resize = this.Resize,
                 AngleRadians = this.AngleRadians + frame.AngleOffsetRadians,
                 Origin = frame.Origin

@@ -178,6 +178,11 @@ namespace Villainmad.Tests.DalmeDex
             var list = "LIST".Select(c => (byte)c).Concat(BitConverter.GetBytes(26)).Concat(new byte[26]).ToArray();
             AudioProcessor.GetWaveFormat(new MemoryStream(Wav(list)), out offset, out length);
             Assert.Equal(44 + list.Length, offset);
+            // and an odd-sized one with the pad byte after it
+            var odd = "LIST".Select(c => (byte)c).Concat(BitConverter.GetBytes(3)).Concat(new byte[4]).ToArray();
+            AudioProcessor.GetWaveFormat(new MemoryStream(Wav(odd)), out offset, out length);
+            Assert.Equal(44 + odd.Length, offset);
+            Assert.Equal(Data.Length, length);
         }
 
         [Theory]
@@ -239,12 +244,37 @@ namespace Villainmad.Tests.DalmeDex
 
                     music.Pause();
                     Assert.Equal(AudioState.Paused, music.State);
+                    Assert.False(music.IsStopped);
                     music.Resume();
                     Assert.Equal(AudioState.Playing, music.State);
                     music.Stop();
                     Assert.Equal(AudioState.Stopped, music.State);
                     Assert.Equal(-1, music.QueueIndex);
+                    Assert.True(music.IsStopped);
                 }
+            }
+        }
+
+        [Fact]
+        public void AStopAfterTheSectionOrTheQueueEndsTheInstanceThenItPlaysAgain()
+        {
+            using (var game = Start())
+            {
+                AudioInstance section = Instance(game, "audioClip"), queue = Instance(game, "audioClip");
+                section.PlayLooping();
+                queue.PlayLooping();
+                section.Stop(EnqueueMode.NextSection);
+                queue.Stop(EnqueueMode.EndOfQueue);
+                Run(game, 700);
+                Assert.Equal(AudioState.Stopped, section.State);
+                Assert.Equal(AudioState.Playing, queue.State);
+                Run(game, 800);
+                Assert.Equal(AudioState.Stopped, queue.State);
+
+                section.Play();
+                Run(game, 700);
+                Assert.Equal(AudioState.Playing, section.State);
+                Assert.Equal(1, section.QueueIndex);
             }
         }
 

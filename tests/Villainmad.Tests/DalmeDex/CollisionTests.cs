@@ -43,6 +43,9 @@ namespace Villainmad.Tests.DalmeDex
             Assert.Equal(ContainmentType.Disjoint, Circle.Contains(Rect));
             Assert.True(Rect.Intersects(new BoundingCircle(new Vector2(8, 0), 1.5f)));
             Assert.False(Rect.Intersects(new BoundingRectangle(7.5f, 0, 9, 1)));
+            // a point on an edge line touches only within the rectangle's extent
+            Assert.Equal(ContainmentType.Intersects, Rect.Contains(new Vector2(5, 0)));
+            Assert.Equal(ContainmentType.Disjoint, Rect.Contains(new Vector2(5, 100)));
             var merged = BoundingCircle.CreateMerged(Circle, new BoundingCircle(new Vector2(-10, 0), 2));
             Assert.Equal(Vector2.Zero, merged.Center);
             Assert.Equal(12f, merged.Radius, 4);
@@ -76,6 +79,8 @@ namespace Villainmad.Tests.DalmeDex
             Assert.Equal(IntersectType.Intersect, a.IntersectRays(b, new Vector3(-2, 0, 0), out float? dist));
             Assert.Equal(7f, dist.Value, 4);
             Assert.Equal(IntersectType.Disjoint, a.IntersectAll(b, new Vector3(0, 5, 0)));
+            var point = new IntersectModel3D(null, new[] { new Vector3(10, 0, 0) }, null);
+            Assert.Equal(IntersectType.Intersect, point.IntersectVolumes(b, Vector3.Zero));
         }
     }
 }

@@ -102,6 +102,8 @@ namespace Villainmad.Tests.DalmeDex
                     new AnimationFrame(new Rectangle(8, 0, 8, 8), SpriteEffects.None) }, halves, 1);
                 d.Draw2DAnimation(anim, 2, new Vector2(800, 100), new DrawAnimationOptions { Resize = 2f });
                 d.Draw2DAnimation(anim, 5, new Vector2(850, 100), new DrawAnimationOptions(new Color(128, 128, 128)));
+                var across = new Animation(new[] { new AnimationFrame(new Rectangle(4, 0, 8, 8), SpriteEffects.None) }, halves, 1);
+                d.Draw2DAnimation(across, 0, new Vector2(900, 300), new DrawAnimationOptions { Resize = 8f, SamplerState = SamplerState.PointClamp });
                 Game.Drawn = true;
             }
         }
@@ -191,6 +193,9 @@ namespace Villainmad.Tests.DalmeDex
             AssertColor(Color.Black, 810, 100);
             AssertColor(new Color(128, 0, 0), 850, 100);
             AssertColor(Color.Black, 855, 100);
+            // drawn with the options' sampler: the two halves meet without a blend
+            AssertColor(Color.Red, 897, 300);
+            AssertColor(Color.Blue, 903, 300);
         }
     }
 }

@@ -110,6 +110,12 @@ namespace Villainmad.Tests.DalmeDex
                 };
                 // disposed on its first hit, it signals no more
                 var once = new Box(g.Layer(1), new Vector2(102, 100), Vector2.Zero) { Model = Square(1), DisposeOnHit = true };
+                // a model of one point meets a circle around it
+                var dot = new Box(g.Layer(1), new Vector2(700, 100), Vector2.Zero) { Model = new IntersectModel2D(null, new[] { Vector2.Zero }, null) };
+                var ring = new Box(g.Layer(0), new Vector2(702, 100), Vector2.Zero)
+                {
+                    Model = new IntersectModel2D(new[] { new BoundingCircle(Vector2.Zero, 3) }, null, null)
+                };
                 g.Tick();
 
                 Assert.Empty(sameLayer.Hits);
@@ -118,6 +124,7 @@ namespace Villainmad.Tests.DalmeDex
                 Assert.Empty(plain.Hits);
                 Assert.Equal(new Entity2D[] { far }, laser.Hits);
                 Assert.Empty(behind.Hits);
+                Assert.Equal(new Entity2D[] { ring }, dot.Hits);
                 Assert.Single(once.Hits);
                 Assert.Equal(1, a.Hits.Count + b.Hits.Count);
                 Assert.DoesNotContain(once, g.Layer(1).Entities);

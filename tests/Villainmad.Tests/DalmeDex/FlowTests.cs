@@ -76,7 +76,11 @@ namespace Villainmad.Tests.DalmeDex
 
         class TestScreen : LoadingScreen
         {
+            public TextureLoader[] Textures = new TextureLoader[0];
+            public bool Hold;
             public TestScreen(ZenroRoGame game) : base(game) { }
+            public override TextureLoader[] Texture2DList { get { return Textures; } }
+            public override void EndRun() { if (!Hold) base.EndRun(); }
             protected override void Draw(GameTime gameTime) { }
         }
 
@@ -116,6 +120,27 @@ namespace Villainmad.Tests.DalmeDex
                 // the old state's texture is unloaded, the new one's is loaded
                 Assert.True(g.Drawing.LoadedTextures.ContainsKey("Border"));
                 Assert.False(g.Drawing.LoadedTextures.ContainsKey("bulSheet"));
+            }
+        }
+
+        [Fact]
+        public void ALoadingScreenKeepsItsTexturesUntilItEnds()
+        {
+            MonoGameTests.RestartAudio();
+            using (var g = new TestGame())
+            {
+                g.RunOneFrame();
+                var b = new TestState(g, "B", "Border");
+                var screen = new TestScreen(g) { Textures = new TextureLoader[] { "bulSheet" }, Hold = true };
+                g.Load(b, new TestStage(b, "B1"), screen);
+                g.Tick();
+                Assert.False(g.Drawing.LoadedTextures["bulSheet"].IsDisposed);
+
+                screen.Hold = false;
+                screen.EndRun();
+                Assert.Same(b, g.CurrentGameState);
+                Assert.False(g.Drawing.LoadedTextures.ContainsKey("bulSheet"));
+                Assert.True(g.Drawing.LoadedTextures.ContainsKey("Border"));
             }
         }
 

@@ -1,6 +1,7 @@
 using DalmeDex;
 using DalmeDex.Linq;
 using Microsoft.Xna.Framework;
+using UseFullness;
 using Xunit;
 
 namespace Villainmad.Tests.DalmeDex
@@ -44,6 +45,8 @@ namespace Villainmad.Tests.DalmeDex
             Assert.Equal(330f, AngleVector2.CheckAngleDegrees(-30), 3);
             Assert.Equal(5f, AngleVector2.CheckAngleDegrees(725), 3);
             Assert.Equal(-10f, AngleVector2.CheckRotationDegrees(-370), 3);
+            Assert.Equal(new RangeFloat(10, 40), AngleVector2.CheckAngleDegrees(new RangeFloat(370, 400)));
+            Assert.Equal(new RangeFloat(0, 180), AngleVector2.CheckAngleHalfDegrees(new RangeFloat(0, 200)));
             var av = new AngleVector2(0, -2);
             Assert.Equal(MathHelper.Pi, av.AngleRadians, 4);
             Assert.Equal(-2f, av.GetXY().X, 4);

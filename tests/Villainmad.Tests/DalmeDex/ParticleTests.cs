@@ -226,10 +226,15 @@ namespace Villainmad.Tests.DalmeDex
                 g.Ticks(2);
                 var first = emitter.ParticleCollection.First();
                 Assert.Equal(2, first.Age);
+                // the stage updates its emitter: a particle moves by its velocity on each update after its first, and goes after its lifespan
+                Assert.Equal(emitter.Origin + first.VelocityVector, first.Position);
                 var clone = first.Clone();
                 Assert.Same(emitter, clone.Emitter);
                 Assert.Equal(first.VelocityVector, clone.VelocityVector);
                 Assert.Equal(0, clone.Age);
+                g.Ticks(10);
+                Assert.True(first.IsDisposed);
+                Assert.DoesNotContain(first, emitter.ParticleCollection);
             }
         }
 

@@ -131,9 +131,9 @@ namespace DalmeDex
         #region Accumulated
 
         /// <summary>
-        /// Gets the number of volumes (spheres and boxes) in this instance.
+        /// Gets the number of points and volumes (spheres and boxes) in this instance.
         /// </summary>
-        public int CountPointsVolumes { get { return SphereCount + BoxCount; } }
+        public int CountPointsVolumes { get { return PointCount + SphereCount + BoxCount; } }
 
         #endregion
 

@@ -276,12 +276,12 @@ namespace DalmeDex
 
 		public static RangeFloat CheckAngleDegrees(RangeFloat degrees)
 		{
-			return _checkRange(degrees, CheckAngleDegrees, DegreesInCircle);
+			return _checkRange(degrees, CheckAngleDegrees, RangeFloat.ThreeSixty);
 		}
 
 		public static RangeFloat CheckAngleHalfDegrees(RangeFloat degrees)
 		{
-			return _checkRange(degrees, CheckAngleDegrees, HalfDegreesInCircle);
+			return _checkRange(degrees, CheckAngleDegrees, new RangeFloat(0, HalfDegreesInCircle));
 		}
 
 		public static RangeFloat CheckAngleRadians(RangeFloat radians)

@@ -144,11 +144,11 @@ namespace DalmeDex
         /// <returns>Containment information.</returns>
         public ContainmentType Contains(Vector2 vector)
         {
+            if (!MathFuncs.IsBetween(Min.X, Max.X, vector.X) || !MathFuncs.IsBetween(Min.Y, Max.Y, vector.Y))
+                return ContainmentType.Disjoint;
             if (vector.X == Min.X || vector.X == Max.X || vector.Y == Min.Y || vector.Y == Max.Y)
                 return ContainmentType.Intersects;
-            if (MathFuncs.IsBetween(Min.X, Max.X, vector.X) && MathFuncs.IsBetween(Min.Y, Max.Y, vector.Y))
-                return ContainmentType.Contains;
-            return ContainmentType.Disjoint;
+            return ContainmentType.Contains;
         }
 
         public ContainmentType Contains(Point point)

@@ -76,11 +76,11 @@ namespace DalmeDex
 		public int RectangleCount { get { return (Rectangles == null) ? 0 : Rectangles.Count; } }
 		
 		/// <summary>
-		/// Total number of circles and rectangles.
+		/// Total number of points, circles and rectangles.
 		/// </summary>
 		public int CountPointsShapes
 		{
-			get { return this.CircleCount + this.RectangleCount; }
+			get { return this.PointCount + this.CircleCount + this.RectangleCount; }
 		}
 		#endregion
 		

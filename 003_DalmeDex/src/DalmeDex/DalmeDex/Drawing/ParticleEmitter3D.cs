@@ -20,11 +20,13 @@ namespace DalmeDex
             : base(origin, texture)
         {
             Stage=stage.CheckNullDisposed();
+            stage.Register(this);
         }
         public ParticleEmitter3D(Stage stage, Vector3 origin, string textureName)
             : base(origin, GetLoadedTexture(stage, textureName))
         {
             Stage=stage;
+            stage.Register(this);
         }
         static TextureImage GetLoadedTexture(Stage stage, string textureName)
         {
