@@ -242,7 +242,7 @@ namespace UseFullness
 		public void IntersectWith(IEnumerable<T> other)
 		{
 			if (other == null) throw new ArgumentNullException("other");
-			List<T> history = new List<T>();
+			SortedSet<T> history = new SortedSet<T>(_reverser);
 			foreach (T i in other)
 			{
 				if (_set.Contains(i))

@@ -29,7 +29,7 @@ namespace UseFullness
         /// Stores characters used in base conversion. Supports conversion up to base 64.
         /// </summary>
         /// <remarks>Modified from source "http://snipplr.com/view/4424/numbers-bases/"</remarks>
-        private const string baseChars = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghjklmnopqrstuvwxyz=_";
+        private const string baseChars = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz=_";
 
         /// <summary>
         /// A constant for converting degrees to radians.

@@ -37,7 +37,7 @@ namespace UseFullness {
 
         #region IList<T> Members
         #region Properties
-        public T this[int index] { get { return _items[index]; } set { _items[index] = value; } }
+        public T this[int index] { get { return _items[index]; } set { _items[index] = value; CallChange(); } }
         public int Changes { get { return _changes; } private set { _changes = value; } }
         #endregion
 

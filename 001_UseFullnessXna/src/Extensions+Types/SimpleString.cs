@@ -649,10 +649,10 @@ namespace UseFullness
 				return comparison;
 
 			if (s1.Length > s2.Length)
-				return -1;
+				return 1;
 
 			else if (s1.Length < s2.Length)
-				return 1;
+				return -1;
 
 			return 0;
 

@@ -69,6 +69,13 @@ namespace Villainmad.Tests.UseFullness
         }
 
         [Fact]
+        public void NegativeMixedFormsParseBack()
+        {
+            Is(-3, 2, Fraction.Parse("-1 1/2"));
+            Is(-7, 4, Fraction.Parse(new Fraction(-7, 4).ToString(true)));
+        }
+
+        [Fact]
         public void DoublesBecomeExactFractions()
         {
             Is(3, 4, Fraction.ParseDouble(0.75));

@@ -46,6 +46,14 @@ namespace Villainmad.Tests.UseFullness
         }
 
         [Fact]
+        public void IntersectWithIgnoresRepeats()
+        {
+            var h = new HiscoreSet<int>(5, new[] { 10, 20, 30 });
+            h.IntersectWith(new[] { 10, 10, 10 });
+            Assert.Equal(new[] { 10 }, h.ToArray());
+        }
+
+        [Fact]
         public void ViewsAndComparersFollowTheScoreOrder()
         {
             var h = new HiscoreSet<int>(10, Enumerable.Range(1, 6));

@@ -45,6 +45,13 @@ namespace Villainmad.Tests.UseFullness
         }
 
         [Fact]
+        public void ConvertBaseGoesUpToBase64()
+        {
+            Assert.Equal("i_", MathFuncs.ConvertBase("2879", 10, 64));
+            Assert.Equal("2879", MathFuncs.ConvertBase("i_", 64, 10));
+        }
+
+        [Fact]
         public void PowersOfTwoBitsAndGeometry()
         {
             Assert.Equal(64, MathFuncs.NextPowerOf2(33));

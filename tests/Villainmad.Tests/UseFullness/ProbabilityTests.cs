@@ -103,10 +103,10 @@ namespace Villainmad.Tests.UseFullness
         }
 
         [Fact]
-        public void RandProbExcludeListWeighsUnusedItemsAndRefillsWhenAllAreUsed()
+        public void RandProbExcludeListWeighsUnusedItemsAndFreesTheOldestWhenFull()
         {
             var g = new RandomXorShift(15);
-            var l = new RandProbExcludeList<string>(4, 4, 2);
+            var l = new RandProbExcludeList<string>(4, 2, 2);
             l.Add("a", 1); l.Add("b", 1); l.Add("c", 2);
             var picks = Enumerable.Range(0, 30).Select(_ => l.RandomElement(g).Value).ToList();
             Assert.Equal(new[] { "a", "b", "c" }, picks.Take(3).OrderBy(x => x));
@@ -118,6 +118,31 @@ namespace Villainmad.Tests.UseFullness
             Assert.False(t.ContainsKey("zero"));
             Assert.True(t["x"] > 0 && t["y"] > 0);
             Assert.Throws<InvalidOperationException>(() => new RandProbExcludeList<int>().RandomElement(g));
+        }
+
+        [Fact]
+        public void RandProbExcludeListForgetsRemovedPicks()
+        {
+            var g = new RandomXorShift(16);
+            var l = new RandProbExcludeList<string>(4, 4, 2);
+            l.Add("a", 1); l.Add("b", 1); l.Add("c", 1); l.Add("d", 1);
+            var p = new[] { l.RandomElement(g), l.RandomElement(g), l.RandomElement(g) };
+            Assert.True(l.Remove(p[0].Value));
+            Assert.True(l.Remove(p[1]));
+            l.RemoveAt(l.IndexOf(p[2].Value));
+            Assert.Equal(0, l.UsedElements.Count);
+            Assert.Equal(1, l.UnusedElements.Count);
+            Assert.Single(l.UnusedElements.ToArray());
+        }
+
+        [Fact]
+        public void RandProbExcludeListThrowsWhenEveryItemIsExcluded()
+        {
+            var g = new RandomXorShift(17);
+            var l = new RandProbExcludeList<string>(4, 5, 2);
+            l.Add("a", 1); l.Add("b", 1);
+            l.RandomElement(g); l.RandomElement(g);
+            Assert.Throws<InvalidOperationException>(() => l.RandomElement(g));
         }
     }
 }

@@ -159,6 +159,17 @@ namespace Villainmad.Tests.UseFullness
         }
 
         [Fact]
+        public void PriorityDequeRaisesOneEventPerChange()
+        {
+            var pd = new PriorityDeque<int>();
+            var seen = new List<int>();
+            pd.CollectionChanged += (s, e) => seen.Add(e.NewChanges);
+            pd.Enqueue(1); pd.Enqueue(2); pd.DequeueFirst(); pd.DequeueLast(); pd.Clear();
+            Assert.Equal(new[] { 1, 2, 3, 4, 5 }, seen);
+            Assert.Equal(5, pd.Changes);
+        }
+
+        [Fact]
         public void SearchingFollowsTheISearchableRules()
         {
             ISearchable<int> s = new Deque<int>(new[] { 1, 2, 3 });

@@ -34,6 +34,17 @@ namespace Villainmad.Tests.UseFullness
             Assert.Equal(0, view.Count);
         }
 
+        [Fact]
+        public void NotifyListReportsSettingAnItem()
+        {
+            var list = new NotifyList<string>(new[] { "x", "y" });
+            var seen = new List<int>();
+            list.CollectionChanged += (s, e) => seen.Add(e.NewChanges);
+            list[1] = "A";
+            Assert.Equal(new[] { 1 }, seen);
+            Assert.Equal(1, list.Changes);
+        }
+
         public static IEnumerable<object[]> Views()
         {
             List<int> src;

@@ -47,6 +47,13 @@ namespace Villainmad.Tests.UseFullness
         }
 
         [Fact]
+        public void APrefixComparesBeforeTheLongerString()
+        {
+            Assert.True(SimpleString.Compare(new SimpleString("Apple"), new SimpleString("Apples")) < 0);
+            Assert.True(SimpleString.Compare(new SimpleString("Apples"), new SimpleString("Apple")) > 0);
+        }
+
+        [Fact]
         public void ConverterTurnsStringsIntoSimpleStrings()
         {
             TypeConverter conv = TypeDescriptor.GetConverter(typeof(SimpleString));

@@ -50,7 +50,6 @@ namespace UseFullness
 		public void Clear()
 		{
 			_items.Clear();
-            OnCollectionChanged(new ChangeEventArgs(this.Changes));
 		}
         public bool Contains(T item)
         {
@@ -101,7 +100,6 @@ namespace UseFullness
 		public void Enqueue(PriorityNode<T> node)
 		{
 			_items.Enqueue(node);
-            OnCollectionChanged(new ChangeEventArgs(Changes));
 		}
         public void Enqueue(double priority, T item)
         {
@@ -177,7 +175,6 @@ namespace UseFullness
 		public PriorityNode<T> DequeueFirstNode()
 		{
 			var item = _items.DequeueFirst();
-			OnCollectionChanged(new ChangeEventArgs(Changes));
 			return item;
 		}
 		PriorityNode<T> IDeque<PriorityNode<T>>.DequeueFirst()
@@ -196,7 +193,6 @@ namespace UseFullness
 		public PriorityNode<T> DequeueLastNode()
 		{
 			var item = _items.DequeueLast();
-			OnCollectionChanged(new ChangeEventArgs(Changes));
 			return item;
 		}
 		PriorityNode<T> IDeque<PriorityNode<T>>.DequeueLast()

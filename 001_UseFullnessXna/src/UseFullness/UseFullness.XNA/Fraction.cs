@@ -518,7 +518,7 @@ namespace UseFullness {
                         preparsedTotal = preparsedTotal = checked(preparsedTotal * parsedDenom);
                         //Add the mixed whole numerator to the actual numerator
                         if (parseStr(strNumers[1], exception, out parsedNumer)) return false;
-                        parsedNumer = checked(parsedNumer + preparsedTotal);
+                        parsedNumer = checked(strNumers[0][0] == '-' ? preparsedTotal - parsedNumer : preparsedTotal + parsedNumer);
                     }
                     catch (OverflowException ex) {
                         if (exception) throw ex;

@@ -655,7 +655,7 @@ namespace UseFullness
             if (index < 0) return false;
             else
             {
-                _items.RemoveAt(index);
+                _used.Remove(_items[index]); _items.RemoveAt(index);
                 CallChange();
                 return true;
             }
@@ -684,7 +684,7 @@ namespace UseFullness
             if (index < 0) return false;
             else
             {
-                _items.RemoveAt(index);
+                _used.Remove(_items[index]); _items.RemoveAt(index);
                 return true;
             }
         }
@@ -693,7 +693,7 @@ namespace UseFullness
         /// </summary>
         /// <param name="index">The index of the item to remove.</param>
         /// <exception cref="System.ArgumentOutOfRangeException">The specified index was not valid.</exception>
-        public void RemoveAt(int index) { _items.RemoveAt(index); CallChange(); }
+        public void RemoveAt(int index) { _used.Remove(_items[index]); _items.RemoveAt(index); CallChange(); }
 
         /// <summary>
         /// Removes a range of values from the collection.
@@ -1578,7 +1578,7 @@ namespace UseFullness
         private RXNode<PriorityNode<T>> selectWeight(double percentage)
         {
             if (Count == 0) throw ExceptionHelper.CollectEmpty();
-            if (_unused.Count == 0) _used.DequeueAmount(true);
+            if (_unused.Count == 0) throw ExceptionHelper.CollectEmpty();
             bool allEq;
             double sum = PrioritySum(out allEq);
             RXNode<PriorityNode<T>> tRet = null;
