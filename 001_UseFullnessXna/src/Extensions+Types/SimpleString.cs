@@ -753,10 +753,10 @@ namespace UseFullness
 				return comparison;
 
 			if (ss.Length > str.Length)
-				return -1;
+				return 1;
 
 			else if (ss.Length < str.Length)
-				return 1;
+				return -1;
 
 			return 0;
 
@@ -884,10 +884,10 @@ namespace UseFullness
 				return comparison;
 
 			if (s1.Length > s2.Length)
-				return -1;
+				return 1;
 
 			else if (s1.Length < s2.Length)
-				return 1;
+				return -1;
 
 			return 0;
 
@@ -941,10 +941,10 @@ namespace UseFullness
 				return comparison;
 
 			if (ss.Length > str.Length)
-				return -1;
+				return 1;
 
 			else if (ss.Length < str.Length)
-				return 1;
+				return -1;
 
 			return 0;
 

@@ -73,6 +73,7 @@ namespace Villainmad.Tests.UseFullness
         {
             Is(-3, 2, Fraction.Parse("-1 1/2"));
             Is(-7, 4, Fraction.Parse(new Fraction(-7, 4).ToString(true)));
+            Is(-1, 2, Fraction.Parse(new Fraction(-1, 2).ToString(true)));
         }
 
         [Fact]

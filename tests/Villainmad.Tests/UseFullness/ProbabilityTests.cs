@@ -133,6 +133,10 @@ namespace Villainmad.Tests.UseFullness
             Assert.Equal(0, l.UsedElements.Count);
             Assert.Equal(1, l.UnusedElements.Count);
             Assert.Single(l.UnusedElements.ToArray());
+            l.Add("e", 1); l.Add("f", 1);
+            var q = new[] { l.RandomElement(g), l.RandomElement(g) };
+            l.RemoveAll((string v) => v == q[0].Value); l.RemoveRange(l.IndexOf(q[1].Value), 1);
+            Assert.Single(l.UnusedElements.ToArray());
         }
 
         [Fact]

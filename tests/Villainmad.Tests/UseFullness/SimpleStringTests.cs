@@ -51,6 +51,8 @@ namespace Villainmad.Tests.UseFullness
         {
             Assert.True(SimpleString.Compare(new SimpleString("Apple"), new SimpleString("Apples")) < 0);
             Assert.True(SimpleString.Compare(new SimpleString("Apples"), new SimpleString("Apple")) > 0);
+            var apple = new SimpleString("Apple");
+            Assert.All(new[] { SimpleString.Compare(apple, "Apples"), apple.CompareOrdinal(apple, new SimpleString("Apples")), apple.CompareOrdinal(apple, "Apples") }, c => Assert.True(c < 0));
         }
 
         [Fact]

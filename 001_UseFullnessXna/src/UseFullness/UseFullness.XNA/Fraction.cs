@@ -822,7 +822,7 @@ namespace UseFullness {
         /// </summary>
         public string ToString(string format, IFormatProvider provider, bool mixed) {
             if (mixed) {
-                long mixedNumerator = Math.Abs(MixedNumerator);
+                long mixedNumerator = MixedWhole == 0 ? (long)MixedNumerator * Math.Sign(Denominator) : Math.Abs(MixedNumerator);
                 long mixedDenominator = Math.Abs((long)Denominator);
                 return string.Format(provider, format ?? stringFormatMixed, MixedWhole, mixedNumerator, mixedDenominator);
             }

@@ -709,7 +709,7 @@ namespace UseFullness
         public void RemoveRange(int startIndex, int count)
         {
             ExceptionHelper.IndexRange(startIndex, count, Count, "startIndex", "count");
-            _items.RemoveRange(startIndex, count);
+            _items.GetRange(startIndex, count).ForEach(cNode => _used.Remove(cNode)); _items.RemoveRange(startIndex, count);
             CallChange();
         }
 
@@ -724,7 +724,7 @@ namespace UseFullness
         {
             int rem;
             if (match == null) throw new ArgumentNullException("match");
-            rem = _items.RemoveAll(cNode => match(cNode.Value));
+            rem = _items.RemoveAll(cNode => { bool rm = match(cNode.Value); if (rm) _used.Remove(cNode); return rm; });
             if (rem > 0) CallChange();
             return rem;
         }
