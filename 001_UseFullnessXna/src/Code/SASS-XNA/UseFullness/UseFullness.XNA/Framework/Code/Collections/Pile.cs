@@ -20,6 +20,8 @@ namespace UseFullness {
 		private const string serChanges = "changes";
 		/// <summary>Name for the count in serialized data.</summary>
 		private const string serCount = "count";
+		/// <summary>Name for the comparer in serialized data.</summary>
+		private const string serComparer = "comparer";
 		#endregion
 		#region Events
 		/// <summary>Holds the events.</summary>
@@ -405,6 +407,7 @@ namespace UseFullness {
 			info.AddValue(serCount, Count);
 			T[] l = _items.ToArray();
 			info.AddValue(serList, l, typeof(T[]));
+			info.AddValue(serComparer, Comparer, typeof(IComparer<T>));
 		}
 		void ISerializable.GetObjectData(SerializationInfo info,
 			StreamingContext context) {
@@ -433,6 +436,9 @@ namespace UseFullness {
 			if(l == null) ExceptionHelper.SerialMissingVals();
 			if(l.Length != count) ExceptionHelper.SerialCountMismatch();
 			_items = new Deque<T>(l);
+			try {
+				Comparer = DefaultComparer<T>.GetDefaultIfNull((IComparer<T>)sInfo.GetValue(serComparer, typeof(IComparer<T>)));
+			} catch(SerializationException) { }
 			sInfo = null;
 		}
 		void IDeserializationCallback.OnDeserialization(object sender) {
