@@ -164,6 +164,7 @@ namespace UseFullness {
         }
         public bool Remove(RXNode<T> item) {
             if(_ll.Remove(item)) {
+                item.Used=false;
                 Changes++;
                 return true;
             }
