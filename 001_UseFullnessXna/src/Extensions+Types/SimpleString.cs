@@ -1902,7 +1902,7 @@ namespace UseFullness
 		/// </exception>
 		public int LastIndexOf(SimpleString value, int startIndex, int count, bool IgnoreCase = false)
 		{
-			ExceptionHelper.IndexRange(startIndex, count, Length, "startIndex", "count", "string");
+			ExceptionHelper.IndexRange(startIndex, count, Length, "startIndex", "count", true, "string");
 			return _getLastIndex(value, startIndex, count, IgnoreCase);
 		}
 
@@ -2033,7 +2033,7 @@ namespace UseFullness
 		/// </exception>
 		public int LastIndexOfAny(char[] anyOf, int startIndex, int count)
 		{
-			ExceptionHelper.IndexRange(startIndex, count, Length, "startIndex", "count", "string");
+			ExceptionHelper.IndexRange(startIndex, count, Length, "startIndex", "count", true, "string");
 			return _chars.LastIndexOfAny(anyOf, startIndex, count);
 		}
 
