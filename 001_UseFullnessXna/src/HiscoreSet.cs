@@ -23,7 +23,8 @@ namespace UseFullness
 			serSet = "set",
 			serChanges = "changes",
 			serComparer = "comparer",
-			serCount = "count";
+			serCount = "count",
+			serCapacity = "capacity";
 
 		private SortedSet<T> _set;
 		private ComparerReverser<T> _reverser;
@@ -473,7 +474,7 @@ namespace UseFullness
 		/// <param name="count">The number of elements to copy.</param>
 		public void CopyTo(T[] array, int arrayIndex, int count)
 		{
-			ExceptionHelper.DoCopyToArray(_set, array, arrayIndex);
+			ExceptionHelper.DoCopyToArray(_set, array, arrayIndex, count);
 		}
 
 		/// <summary>
@@ -611,6 +612,7 @@ namespace UseFullness
 			info.AddValue(serChanges, Changes);
 			info.AddValue(serComparer, Comparer, typeof(IComparer<T>));
 			info.AddValue(serCount, Count);
+			info.AddValue(serCapacity, _capacity);
 			T[] arr = new T[Count];
 			CopyTo(arr, 0);
 			info.AddValue(serSet, arr, typeof(T[]));
@@ -644,6 +646,8 @@ namespace UseFullness
 			Comparer = (IComparer<T>)sInfo.GetValue(serComparer, typeof(IComparer<T>));
 			_reverser = new ComparerReverser<T>(Comparer);
 			int count = sInfo.GetInt32(serCount);
+			try { _capacity = sInfo.GetInt32(serCapacity); }
+			catch (SerializationException) { }
 			T[] arr = (T[])sInfo.GetValue(serSet, typeof(T[]));
 			if (arr == null) ExceptionHelper.SerialMissingVals();
 			if (arr.Length != count) ExceptionHelper.SerialCountMismatch();
