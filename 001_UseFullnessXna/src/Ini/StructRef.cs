@@ -45,6 +45,9 @@ namespace UseFullness
 
         public override bool Equals(object obj)
         {
+            var other = obj as StructRef<T>;
+            if ((object)other != null)
+                return Value.Equals(other.Value);
             return Value.Equals(obj) || base.Equals(obj);
         }
 
