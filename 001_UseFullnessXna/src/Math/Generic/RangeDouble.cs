@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using UseFullness.Utils;
 using System.Diagnostics;
+using System.Globalization;
 
 namespace UseFullness
 {
@@ -72,7 +73,7 @@ namespace UseFullness
       }
       else
       {
-        Double between = this.Length / (modular ? count : count - 1);
+        Double between = this.Length / (modular ? count : Math.Max(count - 1, 1));
         Double min = this.Min;
 
         for (int i = 0; i < count; i++)
@@ -98,8 +99,8 @@ namespace UseFullness
 
     public override string ToString()
     {
-      if (Singular) return String.Format("{{{0}}}", Min);
-      else return String.Format("{{{0},{1}}}", Min, Max);
+      if (Singular) return String.Format(CultureInfo.InvariantCulture, "{{{0}}}", Min);
+      else return String.Format(CultureInfo.InvariantCulture, "{{{0},{1}}}", Min, Max);
     }
 
     private static bool _parse(string value, bool exception, out RangeDouble result)
@@ -123,7 +124,7 @@ namespace UseFullness
       for (int i = 0; i < dArr.Length; i++)
       {
         double d;
-        if (ExceptionHelper.ParseStringFormat(!double.TryParse(strArr[i], out d), exception)) return false;
+        if (ExceptionHelper.ParseStringFormat(!double.TryParse(strArr[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out d), exception)) return false;
 
         dArr[i] = d;
       }

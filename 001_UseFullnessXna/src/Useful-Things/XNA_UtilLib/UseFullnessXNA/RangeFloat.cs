@@ -84,7 +84,7 @@ namespace UseFullness
             }
 
             // if modular then we don't want to count the end
-            float smooth = Length / (modular ? count : count - 1), current = Min;
+            float smooth = Length / (modular ? count : Math.Max(count - 1, 1)), current = Min;
             for (int i = 0; i < count; i++) values[i] = current + (smooth * i);
             return values;
         }
