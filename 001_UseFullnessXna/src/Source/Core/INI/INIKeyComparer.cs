@@ -229,6 +229,11 @@ namespace UseFullness.Ini
               }
 
             }
+            else if (i != str.Length - 1)
+            {
+              builder.Append('\\');
+              builder.Append(x);
+            }
           }
         }
       }
