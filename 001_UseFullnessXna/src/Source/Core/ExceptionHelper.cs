@@ -41,6 +41,7 @@ namespace UseFullness
     public static bool QueueRemove<T>(IQueue<T> queue, T item)
     {
       EqualityComparer<T> comp = EqualityComparer<T>.Default;
+      if (queue.Count == 0) return false;
 
       if (queue is IDeque<T>)
       {

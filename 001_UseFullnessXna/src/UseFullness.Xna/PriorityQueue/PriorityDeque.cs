@@ -203,6 +203,8 @@ namespace UseFullness
 		public bool Remove(T item)
 		{
 			var compare = EqualityComparer<T>.Default;
+			if (Count == 0)
+				return false;
 			if (compare.Equals(item, PeekFirst()))
 			{
 				DequeueFirst();

@@ -97,7 +97,7 @@ namespace UseFullness
 
         public bool Remove(T item)
         {
-            if (EqualityComparer<T>.Default.Equals(item, Peek()))
+            if (Count > 0 && EqualityComparer<T>.Default.Equals(item, Peek()))
             {
                 Dequeue();
                 return true;

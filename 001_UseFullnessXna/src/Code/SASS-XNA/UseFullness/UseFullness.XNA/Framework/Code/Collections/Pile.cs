@@ -217,6 +217,7 @@ namespace UseFullness {
 		/// <returns>If an item was removed.</returns>
 		public bool Remove(T item) {
 			EqualityComparer<T> comparer = EqualityComparer<T>.Default;
+			if(Count == 0) return false;
 			if(comparer.Equals(item, PeekFirst())) {
 				DequeueFirst();
 				return true;
