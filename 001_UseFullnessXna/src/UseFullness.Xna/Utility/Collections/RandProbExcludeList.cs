@@ -9,6 +9,7 @@ namespace UseFullness
     /// Uses Probability based random selection and an exclusion queue.
     /// </summary>
     /// <typeparam name="T">Generic Type</typeparam>
+    [Serializable]
     public class RandProbExcludeList<T> : IProbabilityCollection<T>, IList<T>, IList<PriorityNode<T>>, IRandExcluder<PriorityNode<T>>,
         IArrayConvertible<PriorityNode<T>>, System.Collections.ICollection, ISerializable, IDeserializationCallback
     {
