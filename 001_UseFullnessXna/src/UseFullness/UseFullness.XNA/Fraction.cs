@@ -83,7 +83,7 @@ namespace UseFullness {
         /// For example 7/4 always means seven over four, but it can also be shown as 1 3/4.  For this fraction,
         /// MixedNumerator would be 3, because 3 is the "true numerator" of the fraction.
         /// </remarks>
-        public int MixedNumerator { get { return Numerator % Denominator; } }
+        public int MixedNumerator { get { return Denominator == 0 ? 0 : Numerator % Denominator; } }
         /// <summary>
         /// Whether the value of the fraction zero is zero.
         /// </summary>
