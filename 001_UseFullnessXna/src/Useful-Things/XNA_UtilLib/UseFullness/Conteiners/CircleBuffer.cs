@@ -213,6 +213,7 @@ namespace UseFullness
             Array.Clear(_items, 0, _items.Length);
             _start = _endPlusOne = 0;
             Count = 0;
+            CallChange();
         }
         public bool Contains(T item)
         {
@@ -225,6 +226,7 @@ namespace UseFullness
 
         public T[] ToArray()
         {
+            if (Count == 0) return new T[0];
             return Peek(Count);
         }
         #endregion
@@ -289,7 +291,7 @@ namespace UseFullness
                 collection.CopyTo(newItems, 0);
                 collection._items = newItems;
                 collection._start = 0;
-                collection._endPlusOne = collection.Count;
+                collection._endPlusOne = collection.constrain(collection.Count);
             }
         }
 
