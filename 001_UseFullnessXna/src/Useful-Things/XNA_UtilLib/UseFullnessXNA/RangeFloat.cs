@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using UseFullness.Utils;
 
 namespace UseFullness
@@ -109,8 +110,8 @@ namespace UseFullness
         #region Formatting
         public override string ToString()
         {
-            if (Singular) return string.Format("{{{0}}}", Min);
-            return string.Format("{{{0},{1}}}", Min, Max);
+            if (Singular) return string.Format(CultureInfo.InvariantCulture, "{{{0}}}", Min);
+            return string.Format(CultureInfo.InvariantCulture, "{{{0},{1}}}", Min, Max);
         }
         private static bool _parse(string value, bool exception, out RangeFloat result)
         {
@@ -127,7 +128,7 @@ namespace UseFullness
             for (int i = 0; i < set.Length; i++)
             {
                 float number;
-                if (ExceptionHelper.ParseStringFormat(!float.TryParse(nums[i], out number), exception)) return false;
+                if (ExceptionHelper.ParseStringFormat(!float.TryParse(nums[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out number), exception)) return false;
                 set[i] = number;
             }
             if (set.Length == 1) result = new RangeFloat(set[0]);
