@@ -316,7 +316,7 @@ namespace UseFullness
         {
             if (other == null)
                 throw new ArgumentNullException("other");
-            HashSet<PriorityNode<T>> prev = new HashSet<PriorityNode<T>>();
+            HashSet<PriorityNode<T>> prev = new HashSet<PriorityNode<T>>(_nodeComp);
             foreach (PriorityNode<T> item in other)
             {
                 if (_set.Contains(item))
@@ -338,7 +338,7 @@ namespace UseFullness
             if (other == null)
                 throw new ArgumentNullException("other");
             Boolean changed = false;
-            foreach (PriorityNode<T> item in other)
+            foreach (PriorityNode<T> item in new HashSet<PriorityNode<T>>(other, _nodeComp))
             {
                 changed |= _set.Remove(item) || _set.Add(item);
             }
