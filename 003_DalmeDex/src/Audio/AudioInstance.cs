@@ -238,7 +238,7 @@ namespace DalmeDex.Audio {
                 int mainSize = (int)(buffer.LongLength - leewaySize);
                 if(mainSize < leewaySize) {
                     _instance.SubmitBuffer(buffer);
-                    getBuffers();
+                    if(_instance.PendingBufferCount <= 1) getBuffers();
                 } else {
                     _instance.SubmitBuffer(buffer, 0, mainSize);
                     _instance.SubmitBuffer(buffer, mainSize, leewaySize);
@@ -349,6 +349,7 @@ namespace DalmeDex.Audio {
             if(State == AudioState.Stopped) {
                 if(QueueIndex < 0 && nextIndex < 0) this.QueueIndex = 0;
                 getBuffers(false);
+                if(_instance == null) return;
             }
 
             Debug.WriteLineIf(_instance == null, "Error generating buffers!");
