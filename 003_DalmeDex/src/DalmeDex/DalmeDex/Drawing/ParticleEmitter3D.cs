@@ -76,6 +76,7 @@ namespace DalmeDex
         public override Vector3 GetAcceleration(Vector3 startVelocityVector, float endVelocity, int lifespan)
         {
             var s=startVelocityVector.Length();
+            if(s==0) return Vector3.Zero;
             var v=(startVelocityVector*endVelocity)/s;
             var dv=v-startVelocityVector;
             var accel=dv/lifespan;
