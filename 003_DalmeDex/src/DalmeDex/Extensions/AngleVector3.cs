@@ -176,7 +176,7 @@ namespace DalmeDex
 		public AngleVector3(Vector3 vector)
 		{
 			double r = vector.Length();
-			double pitch = Math.Acos(vector.Z/r);
+			double pitch = r == 0 ? 0 : Math.Acos(vector.Z/r);
 			_r = (float) r;
 			_pitch = (float) pitch;
 			_yaw = (float) Math.Atan2(vector.Y, vector.X);
