@@ -52,7 +52,7 @@ namespace DalmeDex
 			try
 			{
 				var path = Path.Combine(ZenroRoGame.ContentPath, SubDir, FilePath);
-				return new FileStream(path, FileMode.Open);
+				return new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read);
 			}
 			catch (Exception e)
 			{
