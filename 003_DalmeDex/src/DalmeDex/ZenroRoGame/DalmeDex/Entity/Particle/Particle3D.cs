@@ -48,7 +48,7 @@ namespace DalmeDex
             : this(lifespan, velocity, acceleration, tint, frame, scale, scaleChange, angleRadians, rotateRadians)
         {
             this.Emitter = emitter;
-            this.BeginStep = emitter.Step;
+            if (emitter != null) this.BeginStep = emitter.Step;
         }
 		
 		/// <summary>
