@@ -103,7 +103,7 @@ namespace DalmeDex
             {
                 IntPtr tmpPtr = Marshal.AllocHGlobal(size);
 
-                Marshal.StructureToPtr(value, tmpPtr, true);
+                Marshal.StructureToPtr(value, tmpPtr, false);
                 Marshal.Copy(tmpPtr, clear, 0, size);
                 Marshal.FreeHGlobal(tmpPtr);
             }
