@@ -97,6 +97,7 @@ namespace DalmeDex
 		public override Vector2 GetAcceleration(Vector2 startVelocityVector, float endVelocity, int lifespan)
 		{
 			float length = startVelocityVector.Length();
+			if (length == 0.0f) return Vector2.Zero;
 			Vector2 finalVelocity = (startVelocityVector * endVelocity) / length;
 			Vector2 rate = (finalVelocity - startVelocityVector);
 			Vector2 accel = (rate / (float)lifespan);
