@@ -119,7 +119,7 @@ namespace DalmeDex.Graphics
 					+ obj.DepthBufferEnable.GetHashCode()
 					+ obj.DepthBufferFunction.GetHashCode()
 					+ obj.DepthBufferWriteEnable.GetHashCode()
-					+ obj.GraphicsDevice.GetHashCode()
+					+ (obj.GraphicsDevice == null ? 0 : obj.GraphicsDevice.GetHashCode())
 					+ obj.ReferenceStencil.GetHashCode()
 					+ obj.StencilDepthBufferFail.GetHashCode()
 					+ obj.StencilEnable.GetHashCode()
@@ -158,7 +158,7 @@ namespace DalmeDex.Graphics
 				obj.CullMode.GetHashCode()
 				+ obj.DepthBias.GetHashCode()
 				+ obj.FillMode.GetHashCode()
-				+ obj.GraphicsDevice.GetHashCode()
+				+ (obj.GraphicsDevice == null ? 0 : obj.GraphicsDevice.GetHashCode())
 				+ obj.MultiSampleAntiAlias.GetHashCode()
 				+ obj.ScissorTestEnable.GetHashCode()
 				+ obj.SlopeScaleDepthBias.GetHashCode();
