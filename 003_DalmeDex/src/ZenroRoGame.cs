@@ -464,21 +464,24 @@ namespace DalmeDex
         private void checkMenus(bool adding)
         {
             var n = CurrentGameState.MenuList.Last;
+            bool removed = false;
             while (n != null && n.Value.IsDisposed)
             {
                 var c = n;
                 n = n.Previous;
                 CurrentGameState.MenuList.Remove(c);
-                CommandUser t;
-                if (CurrentMenu != null)
-                    t = CurrentMenu;
-                else if (CurrentStage != null)
-                    t = CurrentStage;
-                else return;
-                if (adding)
-                    t.OnPause();
-                else t.DoResume();
+                removed = true;
             }
+            if (!adding && !removed) return;
+            CommandUser t;
+            if (CurrentMenu != null)
+                t = CurrentMenu;
+            else if (CurrentStage != null)
+                t = CurrentStage;
+            else return;
+            if (adding)
+                t.OnPause();
+            else t.DoResume();
         }
 
         #endregion
