@@ -98,7 +98,7 @@ namespace Villainmad.Tests.DalmeDex
             var sfx = Path.Combine(ZenroRoGame.ContentPath, "sfx");
             Directory.CreateDirectory(sfx);
             File.WriteAllBytes(Path.Combine(sfx, "audioTone.wav"), Wav());
-            const string sections = "loop = {4000,4000}\n[Sections]\nLoopIntro = {0,4000}\n";
+            const string sections = "loop = {4000,4000}\n[Sections]\nLoopIntro = {0,4000}\nBlip = {0,400}\n";
             File.WriteAllText(Path.Combine(sfx, "audioClip.amad"), "File = audioTone.wav\nStreamCode = Memory\n" + sections);
             File.WriteAllText(Path.Combine(sfx, "audioStream.amad"), "File = audioTone.wav\nStreamCode = FileStream\n" + sections);
             File.WriteAllText(Path.Combine(sfx, "audioNegative.amad"), "File = audioTone.wav\nFormat = Negative\n");
@@ -252,6 +252,20 @@ namespace Villainmad.Tests.DalmeDex
                     Assert.Equal(-1, music.QueueIndex);
                     Assert.True(music.IsStopped);
                 }
+            }
+        }
+
+        [Fact]
+        public void ASectionShorterThanTwoBuffersLoopsOn()
+        {
+            using (var game = Start())
+            {
+                var music = Instance(game, "audioClip");
+                music.Enqueue(new[] { "Blip" }, 0);
+                music.Play();
+                Run(game, 300);
+                Assert.Equal(AudioState.Playing, music.State);
+                Assert.Equal(0, music.QueueIndex);
             }
         }
 

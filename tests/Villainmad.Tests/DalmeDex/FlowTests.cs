@@ -63,6 +63,7 @@ namespace Villainmad.Tests.DalmeDex
             public override AudioLoader[] SoundFileList { get { return Sounds; } }
             public override void BeginRun() { Log.Add(_name + ".BeginRun"); }
             public override void EndRun() { Log.Add(_name + ".EndRun"); }
+            public override void OnPause() { Log.Add(_name + ".OnPause"); }
             public override void OnResume() { Log.Add(_name + ".OnResume"); }
             protected override void Update(GameTime gameTime) { if (OnUpdate != null) OnUpdate(); }
         }
@@ -172,7 +173,7 @@ namespace Villainmad.Tests.DalmeDex
                 menu.Dispose();
                 g.Tick();
                 Assert.Null(g.CurrentMenu);
-                Assert.Equal(new[] { "A1.EndRun", "A2.BeginRun", "M.BeginRun", "A2.OnResume" }, g.Log);
+                Assert.Equal(new[] { "A1.EndRun", "A2.BeginRun", "A2.OnPause", "M.BeginRun", "A2.OnResume" }, g.Log);
                 Assert.Equal(step + 1, stage.Step);
                 Assert.Throws<InvalidOperationException>(() => g.Load(new TestStage(new TestState(g, "C"), "C1")));
             }

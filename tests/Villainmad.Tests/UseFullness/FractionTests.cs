@@ -60,6 +60,7 @@ namespace Villainmad.Tests.UseFullness
             Is(2, 4, Fraction.Parse("2/4"));
             Assert.Equal("1 3/4", new Fraction(7, 4).ToString(true));
             Assert.Equal("7/4", new Fraction(7, 4).ToString());
+            Assert.Equal("0 0/0", Fraction.Zero.ToString(true));
             Assert.Throws<FormatException>(() => Fraction.Parse("3"));
             Assert.Throws<FormatException>(() => Fraction.Parse("1 2 3/4"));
             Assert.Throws<FormatException>(() => Fraction.Parse("a/4"));

@@ -107,6 +107,7 @@ namespace Villainmad.Tests.UseFullness
             Assert.Equal(@"a\x003db\;c\#d\\e\tf\n\0", escaped);
             Assert.Equal(raw, INIKeyComparer.Unescape(escaped));
             Assert.Equal("\n\t", INIKeyComparer.Unescape(@"\N\T"));
+            Assert.Equal(@"gfx\pic.png", INIKeyComparer.Unescape(@"gfx\pic.png"));
             Assert.Equal(@"caf\x00e9", INIKeyComparer.Escape("caf\u00e9", true));
             Assert.Equal("caf\u00e9", INIKeyComparer.Unescape(@"caf\x00e9"));
             Assert.True(INIKeyComparer.Equals("  Screen \t Res ", "screen res"));

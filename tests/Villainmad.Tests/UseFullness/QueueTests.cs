@@ -111,7 +111,14 @@ namespace Villainmad.Tests.UseFullness
             Assert.Equal(new[] { 4, 5, 6 }, b.ToArray());
             Assert.Equal(new[] { 5, 6 }, b.PeekLast(2));
             Assert.Throws<ArgumentOutOfRangeException>(() => b.Dequeue(4));
+            CircleBuffer<int>.Resize(ref b, b.Count);
+            b.Add(7);
+            Assert.Equal(new[] { 5, 6, 7 }, b.ToArray());
+            var e = b.GetEnumerator();
+            e.MoveNext();
             b.Clear();
+            Assert.Throws<InvalidOperationException>(() => e.MoveNext());
+            Assert.Empty(b.ToArray());
             Assert.Throws<InvalidOperationException>(() => b.Peek());
         }
 
@@ -131,6 +138,7 @@ namespace Villainmad.Tests.UseFullness
         {
             Assert.Throws<InvalidOperationException>(() => q.Peek());
             Assert.Throws<InvalidOperationException>(() => q.Dequeue());
+            Assert.False(q.Remove(1));
             if (q is IDeque<int> d)
             {
                 Assert.Throws<InvalidOperationException>(() => d.PeekLast());

@@ -63,12 +63,14 @@ namespace Villainmad.Tests.UseFullness
             Assert.Equal(new[] { 1f, 2f, 3f }, f.Even(3));
             Assert.Equal(new[] { 1f, 1.5f, 2f, 2.5f }, f.Even(4, true));
             Assert.Equal(new[] { 4f, 4f }, new RangeFloat(4).Even(2));
+            Assert.Equal(new[] { 1f }, f.Even(1));
             Assert.Equal(2.5f, f.Lerp(0.75f));
             Assert.True(f.IsInRange(3));
 
             var d = new RangeDouble(-1, 1);
             Assert.Equal(0, d.Average);
             Assert.Equal(new[] { -1.0, 0, 1 }, d.Even(3));
+            Assert.Equal(new[] { -1.0 }, d.Even(1));
             Assert.Equal(new RangeDouble(-1, 1), (RangeDouble)new RangeInt(-1, 1));
             Assert.Equal(new RangeInt(-1, 1), (RangeInt)new RangeDouble(-1.5, 1.5));
             Assert.True(new RangeFloat(2).Singular);

@@ -56,6 +56,14 @@ namespace Villainmad.Tests.UseFullness
         }
 
         [Fact]
+        public void LastIndexOfSearchesBackFromTheStartIndex()
+        {
+            var ss = new SimpleString("abcabc");
+            Assert.Equal(3, ss.LastIndexOf("abc", 5, 3));
+            Assert.Equal(4, ss.LastIndexOfAny(new[] { 'b' }, 5, 3));
+        }
+
+        [Fact]
         public void ConverterTurnsStringsIntoSimpleStrings()
         {
             TypeConverter conv = TypeDescriptor.GetConverter(typeof(SimpleString));
