@@ -16,7 +16,7 @@ namespace DalmeDex.Foundation
     {
         #region Internal code
 
-        internal Particle(int lifespan, TVector vel, TVector accel, Color tint, SpriteFrame sFrame,  Vector2 scale, Vector2 scaleChange, float angleDeg)
+        internal Particle(int lifespan, TVector vel, TVector accel, Color tint, SpriteFrame sFrame,  Vector2 scale, Vector2 scaleChange, float angleRadians)
         {
             this.Lifespan = Math.Max(0, lifespan);
             this.VelocityVector = vel;
@@ -25,7 +25,7 @@ namespace DalmeDex.Foundation
             this.Scale = scale;
             this.ScaleChange = scaleChange;
             this.Acceleration = accel;
-            this.AngleRadians = angleDeg;
+            this.AngleRadians = angleRadians;
             this.SourceRectangle = sFrame.SourceRectangle;
             this.Flip = sFrame.Flip;
         }

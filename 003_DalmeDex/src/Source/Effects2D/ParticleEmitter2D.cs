@@ -154,16 +154,16 @@ namespace DalmeDex
 			{
 				// generate attributes for the given particle
 				int lifespan;
-				float speed, endSpeed, startAngle;
+				float speed, endSpeed, spawnDistance;
 				SpriteFrame frame;
 				Vector2 start, end;
 				RandomParticle(
-					out lifespan, out speed, out endSpeed, out startAngle,
+					out lifespan, out speed, out endSpeed, out spawnDistance,
 					out frame, out start, out end);
 				
 				Vector2 velocity = AngleVector2.GetXYRadians(angles[i], speed);
 				Vector2 accel = GetAcceleration(velocity, endSpeed, lifespan);
-				Vector2 offset = AngleVector2.GetXYRadians(angles[i], startAngle);
+				Vector2 offset = AngleVector2.GetXYRadians(angles[i], spawnDistance);
 				
 				float? rotSpeed;
 				if (!ParticleRotationSpeedRadians.HasValue) rotSpeed = null;

@@ -102,10 +102,10 @@ namespace DalmeDex
             for(var i=0;i<results.Length;i++)
             {
                 int lifespan;
-                float velocity, endVelocity, size;
+                float velocity, endVelocity, spawnDistance;
                 SpriteFrame frame;
                 Vector2 scaleStart, scaleEnd;
-                RandomParticle(out lifespan, out velocity, out endVelocity, out size, out frame, out scaleStart, out scaleEnd);
+                RandomParticle(out lifespan, out velocity, out endVelocity, out spawnDistance, out frame, out scaleStart, out scaleEnd);
                 var pitch=RandomGenerator.GetFloat(ParticleDirectionPitchRadians, false);
                 var yaw=RandomGenerator.GetFloat(ParticleDirectionYawRadians, false);
                 var rot=RandomGenerator.GetFloat(ParticleRotationSpeedRadians, false);
@@ -114,10 +114,10 @@ namespace DalmeDex
                 var velocityVector=AngleVector3.GetXYZRadians(velocity, yaw, pitch);
                 var accel=GetAcceleration(velocityVector, endVelocity, lifespan);
 
-                var endVelocityVector=AngleVector3.GetXYZRadians(size, yaw, pitch);
+                var offset=AngleVector3.GetXYZRadians(spawnDistance, yaw, pitch);
                 using(var particle=new Particle3D(lifespan, velocityVector, accel, ParticleTintStart, frame, scaleStart, (scaleEnd-scaleStart)/lifespan, startAngle, rot))
                 {
-                    results[i]=SpawnParticle(particle, endVelocityVector);
+                    results[i]=SpawnParticle(particle, offset);
                 }
             }
             return results;

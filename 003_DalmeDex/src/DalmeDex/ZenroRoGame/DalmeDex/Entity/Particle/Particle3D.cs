@@ -12,10 +12,10 @@ namespace DalmeDex
         IEntity3D,
         ICloneable<Particle3D>
     {
-        private Vector3 cv;
-        private Vector3 cw;
-        private Vector3 cx;
-        private ParticleEmitter3D cy;
+        private Vector3 _position;
+        private Vector3 _velocity;
+        private Vector3 _acceleration;
+        private ParticleEmitter3D _emitter;
 
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
         private float _rotSpeed = 0f;
@@ -57,8 +57,8 @@ namespace DalmeDex
 		/// <value>The position.</value>
 		public override Vector3 Position
 		{
-			get { return this.cv;}
-			set { this.cv = (value);}
+			get { return this._position;}
+			set { this._position = (value);}
 		}
 		
         /// <summary>
@@ -67,8 +67,8 @@ namespace DalmeDex
         /// <value>The velocity vector.</value>
         public override Vector3 VelocityVector
         {
-            get { return this.cw; }
-            set { this.cw = (value); }
+            get { return this._velocity; }
+            set { this._velocity = (value); }
         }
 
         /// <summary>
@@ -77,8 +77,8 @@ namespace DalmeDex
         /// <value>The acceleration.</value>
         public override Vector3 Acceleration
         {
-            get { return this.cx; }
-            set { this.cx = (value); }
+            get { return this._acceleration; }
+            set { this._acceleration = (value); }
         }
 
 		/// <summary>
@@ -132,8 +132,8 @@ namespace DalmeDex
         /// <value>The emitter.</value>
         public ParticleEmitter3D Emitter
         {
-            get { return this.cy; }
-            private set { this.cy = (value); }
+            get { return this._emitter; }
+            private set { this._emitter = (value); }
         }
 
         public sealed override ZenroRoGame Game
