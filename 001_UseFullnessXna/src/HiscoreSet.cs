@@ -30,7 +30,7 @@ namespace UseFullness
 		private ComparerReverser<T> _reverser;
 		private int _capacity;
 
-		private ChangeNotifyEventHandler lp;
+		private ChangeNotifyEventHandler _collectionChanged;
 		private SerializationInfo sInfo;
 
 		private HiscoreSet(IComparer<T> comparer, int capacity, IEnumerable<T> collection, bool strict)
@@ -569,7 +569,7 @@ namespace UseFullness
 		/// <param name="e">A deconstructable, with the following variables: changes - The number of changes that have been made to the collection.</param>
 		protected void OnCollectionChanged(ChangeEventArgs e)
 		{
-			if (!Object.ReferenceEquals(lp, null)) lp(this, e);
+			if (!Object.ReferenceEquals(_collectionChanged, null)) _collectionChanged(this, e);
 		}
 
 		/// <summary>
@@ -579,23 +579,23 @@ namespace UseFullness
 		{
 			add
 			{
-				ChangeNotifyEventHandler prev = lp, newp;
+				ChangeNotifyEventHandler prev = _collectionChanged, newp;
 				do
 				{
 					newp = prev;
 					ChangeNotifyEventHandler next = (ChangeNotifyEventHandler)Delegate.Combine(newp, value);
-					prev = Interlocked.CompareExchange(ref lp, next, newp);
+					prev = Interlocked.CompareExchange(ref _collectionChanged, next, newp);
 				}
 				while ((object)prev != (object)newp);
 			}
 			remove
 			{
-				ChangeNotifyEventHandler prev = lp, newp;
+				ChangeNotifyEventHandler prev = _collectionChanged, newp;
 				do
 				{
 					newp = prev;
 					ChangeNotifyEventHandler next = (ChangeNotifyEventHandler)Delegate.Remove(newp, value);
-					prev = Interlocked.CompareExchange(ref lp, next, newp);
+					prev = Interlocked.CompareExchange(ref _collectionChanged, next, newp);
 				}
 				while ((object)prev != (object)newp);
 			}

@@ -23,7 +23,7 @@ namespace UseFullness {
         /// <summary>The amount of changes made to the collection</summary>
         private int _changes; public int Changes { get { return _changes; } private set { _changes = value; } }
         /// <summary>The event used for change notification</summary>
-        private ChangeNotifyEventHandler _nofity;
+        private ChangeNotifyEventHandler _notify;
 
     #region Constructors
         /// <summary>Construct a cycle big enough to hold the items with a specified size</summary>
@@ -295,25 +295,25 @@ namespace UseFullness {
         /// <summary>Invokes the collection changed event</summary>
         /// <param name="e">The argument to pass to the event</param>
         protected void OnCollectionChanged( ChangeEventArgs e ) {
-            var ev = _nofity; if( ev != null ) ev( this, e );
+            var ev = _notify; if( ev != null ) ev( this, e );
         } // end change
 
         /// <summary>Raised when the collection is changed</summary>
         public event ChangeNotifyEventHandler CollectionChanged { add {
             ChangeNotifyEventHandler ev;
-            ChangeNotifyEventHandler mine = _nofity;
+            ChangeNotifyEventHandler mine = _notify;
             do {
                 ev = mine;
                 ChangeNotifyEventHandler next = ( ChangeNotifyEventHandler )Delegate.Combine( ev, value );
-                mine = Interlocked.CompareExchange( ref _nofity, next, ev );
+                mine = Interlocked.CompareExchange( ref _notify, next, ev );
             } while( mine != ev );
         } remove {
             ChangeNotifyEventHandler ev;
-            ChangeNotifyEventHandler mine = _nofity;
+            ChangeNotifyEventHandler mine = _notify;
             do {
                 ev = mine;
                 ChangeNotifyEventHandler next = ( ChangeNotifyEventHandler )Delegate.Remove( ev, value );
-                mine = Interlocked.CompareExchange( ref _nofity, next, ev );
+                mine = Interlocked.CompareExchange( ref _notify, next, ev );
             } while( mine != ev );
         } //remove
         } //event

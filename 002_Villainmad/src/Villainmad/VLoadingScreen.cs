@@ -17,8 +17,8 @@ namespace Villainmad
 
         protected override void Draw(GameTime gameTime)
         {
-            Rectangle tihry = this.innerRect;
-            tihry.Width = (int)(tihry.Width * (LoadingItemsTotal / (float)LoadingMaxTotal));
+            Rectangle progress = this.innerRect;
+            progress.Width = (int)(progress.Width * (LoadingItemsTotal / (float)LoadingMaxTotal));
 
             DrawRectangleOptions dro = new DrawRectangleOptions();
             dro.Tint = Color.Red;
@@ -26,7 +26,7 @@ namespace Villainmad
             dro.Tint = Color.Black;
             Game.Drawing.Draw2DRectangle(this.innerRect, dro);
             dro.Tint = Color.White;
-            Game.Drawing.Draw2DRectangle(tihry, dro);
+            Game.Drawing.Draw2DRectangle(progress, dro);
         }
 
         public override void BeginRun()

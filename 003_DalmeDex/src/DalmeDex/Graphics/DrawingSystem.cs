@@ -144,8 +144,8 @@ namespace DalmeDex.Graphics
         private Texture2D texFromResource(string name)
         {
             var asm = Assembly.GetCallingAssembly();
-            var stram = asm.GetManifestResourceStream($"DalmeDex.Resources.{name}.png");
-            return Texture2D.FromStream(GraphicsDevice, stram);
+            var stream = asm.GetManifestResourceStream($"DalmeDex.Resources.{name}.png");
+            return Texture2D.FromStream(GraphicsDevice, stream);
         }
 
         internal TextureImage BrokenTexture
