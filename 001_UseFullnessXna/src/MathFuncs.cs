@@ -982,9 +982,7 @@ namespace UseFullness
 
             foreach (Double item in collection)
             {
-                Double dubbleItem = (Double)item;
-
-                sum += dubbleItem;
+                sum += item;
                 length += 1;
             }
 
@@ -1003,9 +1001,7 @@ namespace UseFullness
 
             foreach (Single item in collection)
             {
-                Single floatItem = (Single)item;
-
-                sum += floatItem;
+                sum += item;
                 length += 1;
             }
 

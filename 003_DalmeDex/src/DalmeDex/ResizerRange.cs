@@ -65,12 +65,12 @@ namespace DalmeDex {
 
         public ResizerRange( UseFullness.RangeFloat range ) {
             if ( range.Singular ) {
-                Resizer val = (float)range.Min;
+                Resizer val = range.Min;
                 _resizer1 = _resizer2 = val;
             }
 
-            _resizer1 = (float)range.Min;
-            _resizer2 = (float)range.Max;
+            _resizer1 = range.Min;
+            _resizer2 = range.Max;
         }
 
         public ResizerRange( RangeVector2 range ) {

@@ -97,7 +97,7 @@ namespace DalmeDex
 
         private void _setValue(T value)
         {
-            int size = (int)Marshal.SizeOf(value);
+            int size = Marshal.SizeOf(value);
 
             byte[] clear = new byte[size];
             {

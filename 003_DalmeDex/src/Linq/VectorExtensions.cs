@@ -40,33 +40,33 @@ namespace DalmeDex.Linq
         public static Vector3 Floor(Vector3 value)
         {
             return new Vector3(
-                (float)Math.Floor((double)(float)value.X),
-                (float)Math.Floor((double)(float)value.Y),
-                (float)Math.Floor((double)(float)value.Z));
+                (float)Math.Floor((double)value.X),
+                (float)Math.Floor((double)value.Y),
+                (float)Math.Floor((double)value.Z));
         }
 
         public static Vector4 Floor(Vector4 value)
         {
             return new Vector4(
-                (float)Math.Floor((double)(float)value.X),
-                (float)Math.Floor((double)(float)value.Y),
-                (float)Math.Floor((double)(float)value.Z),
-                (float)Math.Floor((double)(float)value.W));
+                (float)Math.Floor((double)value.X),
+                (float)Math.Floor((double)value.Y),
+                (float)Math.Floor((double)value.Z),
+                (float)Math.Floor((double)value.W));
         }
 
         public static Vector2 Ceiling(Vector2 value)
         {
-            return new Vector2((float)Math.Ceiling((double)(float)value.X), (float)Math.Ceiling((double)(float)value.Y));
+            return new Vector2((float)Math.Ceiling((double)value.X), (float)Math.Ceiling((double)value.Y));
         }
 
         public static Vector3 Ceiling(Vector3 value)
         {
-            return new Vector3((float)Math.Ceiling((double)(float)value.X), (float)Math.Ceiling((double)(float)value.Y), (float)Math.Ceiling((double)(float)value.Z));
+            return new Vector3((float)Math.Ceiling((double)value.X), (float)Math.Ceiling((double)value.Y), (float)Math.Ceiling((double)value.Z));
         }
 
         public static Vector4 Ceiling(Vector4 value)
         {
-            return new Vector4((float)Math.Ceiling((double)(float)value.X), (float)Math.Ceiling((double)(float)value.Y), (float)Math.Ceiling((double)(float)value.Z), (float)Math.Ceiling((double)(float)value.W));
+            return new Vector4((float)Math.Ceiling((double)value.X), (float)Math.Ceiling((double)value.Y), (float)Math.Ceiling((double)value.Z), (float)Math.Ceiling((double)value.W));
         }
 
         public static AngleVector2 GetAngleVector(this Vector2 vector)

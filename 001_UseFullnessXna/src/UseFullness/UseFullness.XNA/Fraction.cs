@@ -515,7 +515,7 @@ namespace UseFullness {
                     //Parse the individual fractions from the split string
                     try {
                         if (parseStr(strNumers[0], exception, out preparsedTotal)) return false;
-                        preparsedTotal = preparsedTotal = checked(preparsedTotal * parsedDenom);
+                        preparsedTotal = checked(preparsedTotal * parsedDenom);
                         //Add the mixed whole numerator to the actual numerator
                         if (parseStr(strNumers[1], exception, out parsedNumer)) return false;
                         parsedNumer = checked(strNumers[0][0] == '-' ? preparsedTotal - parsedNumer : preparsedTotal + parsedNumer);

@@ -617,7 +617,7 @@ private void checkPriority(Double priority)
                 percentage /= ((Int64)UInt32.MaxValue) + 1;
                 Int32 index = (Int32)(percentage * (Double)Count);
                 Debug.WriteLine("All equal");
-                Debug.WriteLine("Current item: {0}", this._items[(Int32)index]);
+                Debug.WriteLine("Current item: {0}", this._items[index]);
                 Debug.WriteLine("Selected index: {0}", index);
                 return index;
             }
@@ -638,7 +638,7 @@ private void checkPriority(Double priority)
                         break;
                 }
                 Debug.WriteLine("Final weight: {0}", weight);
-                Debug.WriteLine("Current item: {0}", this._items[(Int32)index]);
+                Debug.WriteLine("Current item: {0}", this._items[index]);
                 Debug.WriteLine("Selected index: {0}", index);
                 return index;
             }

@@ -198,7 +198,7 @@ namespace DalmeDex
 		public sealed override Particle2D SpawnParticle(Particle2D basis, Vector2 offset)
 		{
 			if (basis == null) return null;
-			Particle2D particle = basis.Clone(this) as Particle2D;
+			Particle2D particle = basis.Clone(this);
 			RegisterParticle(particle);
 			particle.Position = offset + Origin;
 			return particle;

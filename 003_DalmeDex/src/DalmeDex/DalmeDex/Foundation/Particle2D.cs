@@ -22,7 +22,7 @@ namespace DalmeDex
             :this(lifespan, velocity, acceleration, tint, frame, scale, scaleChange, angleRadians, rotateSpeedRadians)
         {
             Emitter=emitter;
-            if(Emitter!=null) BeginStep=(int)Emitter.Step;
+            if(Emitter!=null) BeginStep=Emitter.Step;
         }
 
         public override Vector2 Position{get; set;}
@@ -51,7 +51,7 @@ namespace DalmeDex
             {
                 if(_emitter!=null) return;
                 _emitter=value;
-                if(value!=null) BeginStep=(int)value.Step;
+                if(value!=null) BeginStep=value.Step;
             }
         }
 
