@@ -182,7 +182,7 @@ namespace DalmeDex.Graphics
         private Rectangle gradientSolid;
         private Animation brokenAnimation;
         private readonly ReadOnlyDictionary<TextureAddressMode, ReadOnlyDictionary<TextureAddressMode, SamplerState>> sampStates;
-        private static Viewport _defViewport = new Viewport(0, 0, 1280, 720);
+        private static Viewport _defViewport = new Viewport(0, 0, ScreenResolution.InternalWidth, ScreenResolution.InternalHeight);
 
         internal const string kFile = "File";
         internal const string kCont = "Content";

@@ -1,4 +1,5 @@
 using System;
+using DalmeDex.Configuration;
 using DalmeDex.Foundation;
 using Microsoft.Xna.Framework;
 using UseFullness;
@@ -115,7 +116,7 @@ namespace DalmeDex.Graphics
 		/// <summary>
 		/// We full screenspace draw here.
 		/// </summary>
-		private static readonly Rectangle _rect = new Rectangle(0, 0, 1280, 720);
+		private static readonly Rectangle _rect = new Rectangle(0, 0, ScreenResolution.InternalWidth, ScreenResolution.InternalHeight);
 
 		public void Draw(GameTime gameTime)
 		{

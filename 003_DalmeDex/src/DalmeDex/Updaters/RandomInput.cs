@@ -33,14 +33,14 @@ namespace DalmeDex
 		/// <param name="game">The game to link for steps and the input to be linked with the random object.</param>
 		/// <param name="baseSeed">The unsigned seed used to generate a sequence of uniform pseudorandom numbers.</param>
 		/// <param name="cycleSize">The size of the seed array.</param>
-		public RandomInput(ZenroRoGame game, uint baseSeed, int cycleSize = 32) : base(game, baseSeed, cycleSize) { }
+		public RandomInput(ZenroRoGame game, uint baseSeed, int cycleSize = DefaultCycleSize) : base(game, baseSeed, cycleSize) { }
 		/// <summary>
 		/// Constructs a new instance of the UseFullness.Random using the specified seed with a default super-cycle length.
 		/// </summary>
 		/// <param name="stage">The stage to link for steps and the input to be linked with the random object.</param>
 		/// <param name="baseSeed">The unsigned seed used to generate a sequence of uniform pseudorandom numbers.</param>
 		/// <param name="cycleSize">The size of the seed array.</param>
-		public RandomInput(Stage stage, uint baseSeed, int cycleSize = 32) : base(stage, baseSeed, cycleSize) { }
+		public RandomInput(Stage stage, uint baseSeed, int cycleSize = DefaultCycleSize) : base(stage, baseSeed, cycleSize) { }
 
 		/// <summary>
 		/// Constructs a new instance of the UseFullness.Random with the specified collection of seeds using the DalmeDex.Input.ChangedHash as the randomness added to the initial seed.

@@ -58,14 +58,14 @@ namespace DalmeDex
 		/// <param name="game">The game to link for steps.</param>
 		/// <param name="baseSeed">The unsigned seed used to generate a sequence of uniform pseudorandom numbers.</param>
 		/// <param name="cycleSize">The size of the seed array.</param>
-		public RandomUpdate(ZenroRoGame game, uint baseSeed, int cycleSize = 32) : base(baseSeed, cycleSize) { set(game); }
+		public RandomUpdate(ZenroRoGame game, uint baseSeed, int cycleSize = DefaultCycleSize) : base(baseSeed, cycleSize) { set(game); }
 		/// <summary>
 		/// Constructs a new instance of the UseFullness.Random using the specified seed with a default super-cycle length.
 		/// </summary>
 		/// <param name="stage">The stage to link for steps and the input to be linked with the random object.</param>
 		/// <param name="baseSeed">The unsigned seed used to generate a sequence of uniform pseudorandom numbers.</param>
 		/// <param name="cycleSize">The size of the seed array.</param>
-		public RandomUpdate(Stage stage, uint baseSeed, int cycleSize = 32) : base(baseSeed, cycleSize) { set(stage); }
+		public RandomUpdate(Stage stage, uint baseSeed, int cycleSize = DefaultCycleSize) : base(baseSeed, cycleSize) { set(stage); }
 
 		/// <summary>
 		/// Constructs a new instance of the UseFullness.Random with the specified collection of seeds using the DalmeDex.ZenroRoGame.Step as the randomness added to the initial seed.
