@@ -7,7 +7,7 @@ using MathHelper = Microsoft.Xna.Framework.MathHelper;
 namespace DalmeDex
 {
 	/// <summary>
-	/// Holds the description of an angle and magnitude val
+	/// Holds the description of an angle and magnitude vector
 	/// </summary>
 	public struct AngleVector2 : IEquatable<AngleVector2>
 	{
@@ -19,13 +19,13 @@ namespace DalmeDex
 		#region Fields
 
 		/// <summary>
-		/// The angle of the val.
+		/// The angle of the vector.
 		/// </summary>
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 		private float _angle;
 
 		/// <summary>
-		/// The magnitude of the val.
+		/// The magnitude of the vector.
 		/// </summary>
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 		private float _length;
@@ -35,7 +35,7 @@ namespace DalmeDex
 		#region Radian Properties
 
 		/// <summary>
-		/// The angle of the val's direction in radians.
+		/// The angle of the vector's direction in radians.
 		/// </summary>
 		public float AngleRadians
 		{
@@ -49,7 +49,7 @@ namespace DalmeDex
 		#region Degrees Properties
 
 		/// <summary>
-		/// The angle of the val's direction in degrees.
+		/// The angle of the vector's direction in degrees.
 		/// </summary>
 		public float AngleDegrees
 		{
@@ -62,7 +62,7 @@ namespace DalmeDex
 		#region Length Property
 
 		/// <summary>
-		/// The length of the val
+		/// The length of the vector
 		/// </summary>
 		/// <remarks>
 		/// If given a negative value, its flipped 180 degrees.
@@ -105,7 +105,7 @@ namespace DalmeDex
 		}
 
 		/// <summary>
-		/// Initializes with values from the given XNA xy.
+		/// Initializes with values from the given XNA Vector2.
 		/// </summary>
 		public AngleVector2(Vector2 vector)
 		{
@@ -187,7 +187,7 @@ namespace DalmeDex
 		#region Static GetAngles methods
 
 		/// <summary>
-		/// Calculates the angle of an XNA xy., in radians.
+		/// Calculates the angle of an XNA Vector2, in radians.
 		/// </summary>
 		public static float GetAngleRadians(Vector2 vector)
 		{
