@@ -27,11 +27,6 @@ namespace DalmeDex.Configuration
         public const int InternalHeight = 720;
 
         /// <summary>
-        /// The default width when initialized with the default constructor.
-        /// </summary>
-        public static readonly ScreenResolution Default = new ScreenResolution(InternalWidth, InternalHeight);
-
-        /// <summary>
         /// The default screen ratio when initialized with the parameterless constructor.
         /// </summary>
         public static readonly Fraction DefaultRatio = new Fraction(16, 9);
@@ -40,6 +35,11 @@ namespace DalmeDex.Configuration
         /// The minimum ratio allowed for a resolution.
         /// </summary>
         public static readonly Fraction MinimumRatio = new Fraction(5, 4);
+
+        /// <summary>
+        /// The default width when initialized with the default constructor.
+        /// </summary>
+        public static readonly ScreenResolution Default = new ScreenResolution(InternalWidth, InternalHeight);
 
 
         private static ReadOnlyList<ScreenResolution> _defRes = new ReadOnlyList<ScreenResolution>

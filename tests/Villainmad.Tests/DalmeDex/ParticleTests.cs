@@ -232,6 +232,8 @@ namespace Villainmad.Tests.DalmeDex
                 Assert.Same(emitter, clone.Emitter);
                 Assert.Equal(first.VelocityVector, clone.VelocityVector);
                 Assert.Equal(0, clone.Age);
+                Assert.Equal(-1, new Particle3D(10, Vector3.One, Vector3.Zero, Color.White, null, null, SpriteEffects.None, Vector2.One, Vector2.Zero, 0, 0).Age);
+                Assert.Equal(-1, new Particle2D(10, Vector2.One, Vector2.Zero, Color.White, new SpriteFrame(null), Vector2.One, Vector2.Zero, 0, 0).Age);
                 g.Ticks(10);
                 Assert.True(first.IsDisposed);
                 Assert.DoesNotContain(first, emitter.ParticleCollection);

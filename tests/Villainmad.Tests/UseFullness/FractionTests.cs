@@ -86,6 +86,7 @@ namespace Villainmad.Tests.UseFullness
             Is(1, 3, Fraction.ParseDouble(1.0 / 3));
             Is(4, 1, Fraction.ParseDouble(4));
             Assert.Throws<OverflowException>(() => Fraction.ParseDouble(1e10));
+            Assert.Throws<OverflowException>(() => Fraction.ParseDouble(Math.PI));
             Assert.False(Fraction.TryParseDouble(-1e10, out _));
         }
 

@@ -467,6 +467,7 @@ namespace UseFullness {
                 }
             }
 
+            if (throwException) throw new OverflowException(string.Format("The {0} is out of range for System.Int32.", "calculated denominator"));
             result = new Fraction();
             return false;
         }

@@ -43,7 +43,7 @@ namespace DalmeDex
         object System.ICloneable.Clone(){return Clone();}
 
         public sealed override ZenroRoGame Game {get{if(Emitter==null)return null;else return Emitter.Game;}}
-        public sealed override int Age {get{return Emitter.Step-BeginStep;}}
+        public sealed override int Age {get{if(Emitter==null)return -1;else return Emitter.Step-BeginStep;}}
         public ParticleEmitter2D Emitter
         {
             get{return _emitter;}

@@ -150,6 +150,8 @@ namespace DalmeDex
         {
             get
             {
+                if (Emitter == null) return -1;
+
                 return Emitter.Step - BeginStep;
             }
         }
